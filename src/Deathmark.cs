@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so it adds no behaviour where it is attached.
+/// </summary>
+public class Deathmark : MonoBehaviour
+{
+}
