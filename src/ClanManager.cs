@@ -699,7 +699,7 @@ public class ClanManager : MonoBehaviour
 
     private Coroutine routineLoad;
 
-    public void Load(float f)
+    public void Load(float f = 0)
     {
         StopRoutineLoad();
 

@@ -20,7 +20,7 @@ public class NetworkingManager : MonoBehaviour {
     private bool isRequesting;
     private const int limitRequestCount = 3;
     private int requestOrder;
-    private int processOrder;
+    private int processOrder = 1;
 
     void Awake() {
         if (instance) {

@@ -1,0 +1,95 @@
+using System;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's part: what each scene would hold, built with Host, as the engine would build it from
+/// the scene files, which are not here.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>Starts a server stand-in on a free loopback port and points the game at it.</summary>
+    public static GameServerStandIn StartServer()
+    {
+        GameServerStandIn server = GameServerStandIn.Start();
+        Const.URL_BASE = server.Url;
+        return server;
+    }
+
+    /// <summary>The first scene: one object with the managers that live all game long.</summary>
+    public static GameManager First()
+    {
+        GameManager gm = Host.Create<GameManager>("Game", null, g =>
+        {
+            g.alertCanvas.gameObject.AddComponent<AudioSource>();
+            g.alertCanvas.gameObject.SetActive(false);
+        });
+        GameObject go = gm.gameObject;
+        Host.Add<NetworkingManager>(go, n => { n.errorAlert.SetActive(false); n.loadingAlert.SetActive(false); });
+        Host.Add<LocalizeManager>(go);
+        Host.Add<ResourceManager>(go);
+        Host.Add<QuestDataManager>(go);
+        Host.Add<RuneEffectManager>(go);
+        Host.Add<PlayTypeQuestDataManager>(go);
+        Host.OnScene("Story", () => Play<TimeattackManager>());
+        Host.OnScene("Challenge", () => Play<MainChallengeManager>());
+        return gm;
+    }
+
+    /// <summary>A play scene: camera, character, block pools and the play manager with its clear and fail screens.</summary>
+    public static T Play<T>() where T : IngameManagerBase
+    {
+        MainManager main = Host.Create<MainManager>("Main", null, m => m.mainCamera.gameObject.SetActive(true));
+        ObjectPoolManager pools = Host.Create<ObjectPoolManager>("Pools", null, p =>
+        {
+            foreach (ObjectPool pool in p.blockPoolList)
+                pool.prefab = BlockPrefab(pool.transform);
+            var fragment = new GameObject("fragment");
+            fragment.SetActive(false);
+            fragment.AddComponent<SpriteRenderer>();
+            fragment.AddComponent<Rigidbody2D>();
+            p.fragmentPool.prefab = Host.Prefab(fragment.AddComponent<Fragment>());
+        });
+        return Host.Create<T>(typeof(T).Name, null, manager =>
+        {
+            foreach (Component screen in new Component[] { manager.clearCanvas, manager.failCanvas })
+            {
+                screen.gameObject.AddComponent<Animator>();
+                screen.gameObject.AddComponent<Canvas>().enabled = false;
+            }
+            manager.gameObject.AddComponent<Animator>();
+        });
+    }
+
+    /// <summary>A block as its prefab holds it: the block, its damage handling, mark, number and three hit sounds.</summary>
+    public static Block BlockPrefab(Transform parent)
+    {
+        var go = new GameObject("block");
+        go.SetActive(false);
+        go.transform.SetParent(parent);
+        go.AddComponent<Animator>();
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<Collider2D>();
+        Block block = go.AddComponent<Block>();
+        new GameObject("mark").AddComponent<Deathmark>().transform.SetParent(go.transform);
+        GenNumber number = new GameObject("number").AddComponent<GenNumber>();
+        number.transform.SetParent(go.transform);
+        number.numberText = new GameObject("text").AddComponent<Text>();
+        number.numberText.transform.SetParent(number.transform);
+        for (int i = 0; i < 3; i++)
+            new GameObject("hit" + i).AddComponent<AudioSource>().transform.SetParent(go.transform);
+        go.AddComponent<Damaged>();
+        return Host.Prefab(block);
+    }
+
+    /// <summary>An attack object of a skill, as a skill would make it.</summary>
+    public static Attack MakeAttack(string skill, long power)
+    {
+        Attack attack = new GameObject("attack").AddComponent<Attack>();
+        attack.skillname = skill;
+        attack.power = power;
+        attack.gameObject.AddComponent<Collider2D>();
+        return attack;
+    }
+}

@@ -1,0 +1,4 @@
+public class BoxOpenQuest
+{
+    public static int boxOpenedCount = 0;
+}

@@ -1,0 +1,7 @@
+public enum BoxState
+{
+    EMPTY,
+    READY,
+    OPENING,
+    OPENED
+}

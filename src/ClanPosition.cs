@@ -1,0 +1,5 @@
+public enum ClanPosition
+{
+    ClanMember,
+    ClanOwner
+}

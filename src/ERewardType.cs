@@ -1,0 +1,6 @@
+public enum ERewardType
+{
+    COIN,
+    DIA,
+    BOX
+}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using GarvaDex;
+using ScottGarland;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Starts the game: loads the strings, the art and every table in the order the data classes need,
+/// logs in, and opens the menu. It keeps the player's goods and plays the shared sounds.
+/// </summary>
+public class GameManager : MonoBehaviour
+{
+    private static GameManager instance;
+    public static GameManager Instance { get { return instance; } }
+
+    private const string TokenKey = "TOKEN";
+    private const string SoundKey = "SOUND_ON";
+    private const string VibrateKey = "VIBRATE_ON";
+    /// <summary>Experience one level needs to reach the next is this times the level.</summary>
+    private const int ExpPerLevel = 100;
+
+    public string Token;
+    public long Coin;
+    public int Cash;
+    public int TrollToken;
+    public BigInteger Exp = BigInteger.zero;
+    public int RemainPoint;
+    public int StoryRank;
+    public int ChallengeRank;
+    public int MemberNo;
+    public string nickname;
+    public int TotalUserNum;
+    public int ban_code;
+    public long coinMaxValue = 1000000000000L;
+    public bool isStarted;
+
+    public AudioSource audioBeep;
+    public AudioSource audioCancel;
+    public AudioSource audioClick;
+    public AudioSource audioLeveGauge;
+    public AudioSource audioPoisonCloud;
+    public AudioSource audioRelease;
+    public AudioSource audioTimer;
+    public AudioSource audioUse;
+
+    public GameObject purchaseLoadingPanelObj;
+    public Sprite[] clanMarkSprites;
+
+    public AlertCanvas alertCanvas;
+    public Text alertText;
+
+    public int Level
+    {
+        get { return GetLevel(Exp); }
+    }
+
+    public bool isSoundOn
+    {
+        get { return PlayerPrefs.GetInt(SoundKey, 1) == 1; }
+        set { PlayerPrefs.SetInt(SoundKey, value ? 1 : 0); PlayerPrefs.Save(); }
+    }
+
+    public bool isVibrateOn
+    {
+        get { return PlayerPrefs.GetInt(VibrateKey, 1) == 1; }
+        set { PlayerPrefs.SetInt(VibrateKey, value ? 1 : 0); PlayerPrefs.Save(); }
+    }
+
+    void Awake()
+    {
+        if (instance)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    IEnumerator Start()
+    {
+        AudioListener.volume = isSoundOn ? 1f : 0f;
+        LoadTables();
+        yield return StartCoroutine(Login());
+    }
+
+    /// <summary>
+    /// The strings are loaded by LocalizeManager itself. Challenge before masks, gloves and capes; boxes
+    /// before the daily reward.
+    /// </summary>
+    private void LoadTables()
+    {
+        ResourceManager.Instance.Load();
+
+        DataSkill.Load(Table("Skill"));
+        DataPackage.Load(Table("Package"));
+        DataMap.Load(Table("Map"));
+        DataChallenge.Load(Table("Challenge"));
+        DataMask.Load(Table("Mask"));
+        DataGlove.Load(Table("Glove"));
+        DataCape.Load(Table("Cape"));
+        DataBox.Load(Table("Box"));
+        DataDailyCheck.Load(Table("DailyCheck"));
+        ItemRateFromBox.Load(Table("ItemRateFromBox"));
+        QuestDataManager.Instance.TryParseQuestData(Table("Quest").TrimEnd('\n'));
+        RuneManager.LoadData(Table("Rune"));
+        RuneManager.LoadRuneMaker(Table("RuneMaker"));
+    }
+
+    private static string Table(string name)
+    {
+        return Resources.Load<TextAsset>(name).text;
+    }
+
+    private IEnumerator Login()
+    {
+        Token = PlayerPrefs.GetString(TokenKey, string.Empty);
+        if (Token.Equals(string.Empty))
+        {
+            Token = Guid.NewGuid().ToString("N");
+            PlayerPrefs.SetString(TokenKey, Token);
+            PlayerPrefs.Save();
+        }
+
+        NETForm form = new NETForm();
+        form.AddFieldWithChecksum("TOKEN", Token);
+        form.AddChecksum();
+        WWW www = new WWW(Const.URL_BASE + "user/login.php", form);
+        yield return www;
+
+        Dictionary<string, object> dic = www.error == null ? MiniJson.Deserialize(www.text) as Dictionary<string, object> : null;
+        if (dic == null || Convert.ToInt32(dic["resultCode"]) != 200)
+        {
+            NetworkingManager.Instance.NetworkError();
+            yield break;
+        }
+
+        MemberNo = Convert.ToInt32(dic["mb_no"]);
+        nickname = dic["nickname"].ToString();
+        TotalUserNum = Convert.ToInt32(dic["total_user_num"]);
+        Coin = Convert.ToInt64(dic["REMAIN_COIN"]);
+        Cash = Convert.ToInt32(dic["REMAIN_CASH"]);
+        TrollToken = Convert.ToInt32(dic["REMAIN_MASKTOKEN"]);
+        Exp = new BigInteger(dic["REMAIN_EXP"].ToString());
+
+        DailyRewardUserData daily = JsonUtility.FromJson<DailyRewardUserData>(www.text);
+        DataDailyCheck.SetCurrentJoinCountWithState(daily.daily_reward_index, daily.can_daily_reward);
+
+        Dictionary<string, object> saved = dic["saved"] as Dictionary<string, object>;
+        LoadMemberData(key => saved.ContainsKey(key) ? saved[key].ToString() : string.Empty);
+
+        Dictionary<string, object> questLevels = dic["quest_levels"] as Dictionary<string, object>;
+        int[] levels = new int[QuestDataManager.QuestDic.Count];
+        for (int i = 0; i < levels.Length; i++)
+            levels[i] = questLevels.ContainsKey(i.ToString()) ? Convert.ToInt32(questLevels[i.ToString()]) : 0;
+        QuestDataManager.Instance.LoadLevelIndexToDic(levels);
+
+        isStarted = true;
+        SceneManager.LoadScene("NewMenu");
+    }
+
+    /// <summary>
+    /// Restores what the server kept of this member; a new player gets every table's empty state.
+    /// The skill unlock level comes before the used skills, and the sixth box slot before the boxes.
+    /// </summary>
+    private void LoadMemberData(Func<string, string> saved)
+    {
+        DataSkill.LoadLevel(saved("SKILL_DATA"));
+        DataSkill.LoadReinForceSkillData(saved("SKILL_RATING_DATA"));
+        if (int.TryParse(saved("SKILL_UNLOCK_LEVEL"), out int unlockLevel))
+            DataSkill.UnlockLevel = unlockLevel;
+        DataSkill.LoadUsedData(new string[] { saved("USE_SKILL"), saved("USE_SKILL2"), saved("USE_SKILL3") });
+
+        DataMap.LoadChallengeableMapStages(saved("CHALLENGEABLE_STAGE_INDEX"));
+        if (int.TryParse(saved("CHALLENGEABLE_MAP_INDEX"), out int challengeableMap))
+            DataMap.ChallengeableMapIndex = challengeableMap;
+        if (int.TryParse(saved("CURRENT_MAP_INDEX"), out int currentMap))
+            DataMap.SetCurrentMap(currentMap);
+        if (int.TryParse(saved("CURRENT_STAGE_INDEX"), out int currentStage))
+            DataMap.CurrentMap.CurrentStageIndex = currentStage;
+        if (int.TryParse(saved("CHALLENGE_BEST_LEVEL"), out int bestLevel))
+            DataChallenge.BestLevel = bestLevel;
+
+        DataObtainBox.SetLocked6Slot(true);
+        DataObtainBox.LoadMember(saved("OBTAIN_BOX"));
+        DataObtainGlove.Load(saved("OBTAIN_GLOVE"), new int[] { -1, -1, -1 });
+        DataObtainMask.Load(saved("OBTAIN_MASK"));
+        DataObtainCape.Load(saved("OBTAIN_CAPE"));
+        DataObtainPet.Load(saved("PET_DATA"));
+        RuneManager.LoadObtainData(saved("obtain_rune_data"));
+    }
+
+    public int GetLevel(BigInteger exp)
+    {
+        int level = 1;
+        while (GetExpByLevel(level + 1).CompareTo(exp) <= 0)
+            level++;
+        return level;
+    }
+
+    /// <summary>
+    /// Total experience at the start of the level: level 1 starts at 0, level 2 at 100, level 3 at 300.
+    /// </summary>
+    public BigInteger GetExpByLevel(int level)
+    {
+        return new BigInteger((long)ExpPerLevel * level * (level - 1) / 2);
+    }
+
+    /// <summary>
+    /// The part of the level's span that this much experience fills.
+    /// </summary>
+    public float GetExpRate(BigInteger exp, int level)
+    {
+        return (float)BigInteger.ToInt64(exp) / ((long)ExpPerLevel * level);
+    }
+
+    public float ExpRateByLevel(BigInteger exp, int level)
+    {
+        return Mathf.Clamp(GetExpRate(BigInteger.Subtract(exp, GetExpByLevel(level)), level), 0f, 1f);
+    }
+
+    public float ExpRate(int level)
+    {
+        return ExpRateByLevel(Exp, level);
+    }
+
+    public void Alert(string message)
+    {
+        alertText.text = message;
+        alertCanvas.gameObject.SetActive(false);
+        alertCanvas.gameObject.SetActive(true);
+    }
+
+    public void StartStory()
+    {
+        SceneManager.LoadScene("Story");
+    }
+
+    public void StartChallenge()
+    {
+        SceneManager.LoadScene("Challenge");
+    }
+
+    public void CouponSubmit(string code)
+    {
+    }
+}

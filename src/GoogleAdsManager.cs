@@ -1,0 +1,4 @@
+public class GoogleAdsManager
+{
+    public static int buyCash = 0;
+}

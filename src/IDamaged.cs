@@ -1,0 +1,7 @@
+using ScottGarland;
+
+public interface IDamaged
+{
+    BigInteger hp { get; }
+    BigInteger OnDamaged(BigInteger damage);
+}

@@ -1,0 +1,10 @@
+public enum IngameState
+{
+    Init,
+    Ready,
+    Play,
+    Pause,
+    Clear,
+    Fail,
+    End
+}

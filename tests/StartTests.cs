@@ -1,0 +1,96 @@
+using System.Linq;
+using ScottGarland;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartLoadsEveryTableLogsInAndOpensTheMenu()
+    {
+        GameManager gm = TestGame.Start("start-token", s => s.Give("start-token", coin: 1234, cash: 56, maskToken: 7));
+
+        Assert.True(gm.isStarted);
+        Assert.Equal(TestGame.Server.MemberOf("start-token").mbNo, gm.MemberNo);
+        Assert.Equal(1234, gm.Coin);
+        Assert.Equal(56, gm.Cash);
+        Assert.Equal(7, gm.TrollToken);
+        Assert.Equal(1, gm.Level);
+        Assert.Equal(19, DataSkill.Count);
+        Assert.Equal(2, DataMap.Count);
+        Assert.Equal(3, DataBox.Count);
+        Assert.Equal(3, DataChallenge.Count);
+        Assert.Equal(6, RuneManager.dataRuneList.Count);
+        Assert.Equal(5, QuestDataManager.QuestDic.Count);
+        Assert.True(QuestDataManager.Instance.isAllLoad);
+        Assert.Equal(DataObtainBox.CountOfBoxSlot, 5);
+        Assert.True(DataObtainBox.GetAt(0).isEmpty);
+    }
+
+    [Fact]
+    public void ANewPlayerGetsATokenAndNoGoods()
+    {
+        GameManager gm = TestGame.Start();
+        Assert.False(string.IsNullOrEmpty(gm.Token));
+        Assert.Equal(0, gm.Coin);
+        Assert.Equal(0, gm.Cash);
+        Assert.Equal(1, gm.Level);
+    }
+
+    [Fact]
+    public void ASaveLeavesTheClientsGoodsEqualToTheServers()
+    {
+        GameManager gm = TestGame.Start("save-token", s => s.Give("save-token", coin: 100));
+        TestGame.Server.Give("save-token", cash: 40);
+        TestGame.Network.StartSaveGood(50, 2, 3);
+        Host.Run(0.5f);
+
+        Assert.Equal(150, gm.Coin);
+        Assert.Equal(43, gm.Cash);
+        Assert.Equal(2, gm.TrollToken);
+        Assert.Equal("user/good.save.php", TestGame.Server.requests.Last().path);
+    }
+
+    [Fact]
+    public void AFailedRequestShowsTheNetworkError()
+    {
+        GameManager gm = TestGame.Start();
+        string saved = Const.URL_BASE;
+        Const.URL_BASE = saved + "missing/";
+        try
+        {
+            TestGame.Network.StartSaveGood(1, 0, 0);
+            Host.Run(0.5f);
+            Assert.True(TestGame.Network.errorAlert.activeSelf);
+            Host.Run(6f);
+            Assert.Equal("NetworkingError", Host.ActiveScene);
+        }
+        finally
+        {
+            Const.URL_BASE = saved;
+        }
+    }
+
+    [Fact]
+    public void AlertShowsItsMessageWithItsSound()
+    {
+        GameManager gm = TestGame.Start();
+        gm.Alert("hello");
+        Assert.Equal("hello", gm.alertText.text);
+        Assert.True(gm.alertCanvas.gameObject.activeSelf);
+        Assert.Equal(1, gm.alertCanvas.GetComponent<AudioSource>().playCount);
+        gm.Alert("again");
+        Assert.Equal(2, gm.alertCanvas.GetComponent<AudioSource>().playCount);
+    }
+
+    [Fact]
+    public void LevelRulesAgree()
+    {
+        GameManager gm = TestGame.Start();
+        Assert.Equal(1, gm.GetLevel(new BigInteger(99)));
+        Assert.Equal(2, gm.GetLevel(gm.GetExpByLevel(2)));
+        Assert.Equal(3, gm.GetLevel(new BigInteger(300)));
+        Assert.Equal(0.5f, gm.ExpRateByLevel(new BigInteger(200), 2), 3);
+        Assert.Equal(0.25f, gm.GetExpRate(new BigInteger(50), 2), 3);
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds the first scene as the host would, against one server stand-in on a free loopback port.
+/// </summary>
+public static class TestGame
+{
+    static GameServerStandIn server;
+
+    public static GameServerStandIn Server => server ??= Scenes.StartServer();
+
+    public static NetworkingManager Network => NetworkingManager.Instance;
+
+    /// <summary>A fresh process: the first scene's managers, run until the menu has loaded.</summary>
+    public static GameManager Start(string token = null, Action<GameServerStandIn> account = null)
+    {
+        _ = Server;
+        Host.Reset();
+        RuneManager.dataRuneList.Clear();
+        RuneManager.dataObtainRuneList.Clear();
+        DataRune.indexCount = 0;
+        if (token != null)
+        {
+            PlayerPrefs.SetString("TOKEN", token);
+            account?.Invoke(server);
+        }
+        GameManager gm = Scenes.First();
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "NewMenu", 10f), "the menu never loaded");
+        return gm;
+    }
+}
