@@ -170,19 +170,14 @@ public class GameManager : MonoBehaviour
     {
         DataSkill.LoadLevel(saved("SKILL_DATA"));
         DataSkill.LoadReinForceSkillData(saved("SKILL_RATING_DATA"));
-        if (int.TryParse(saved("SKILL_UNLOCK_LEVEL"), out int unlockLevel))
-            DataSkill.UnlockLevel = unlockLevel;
+        DataSkill.UnlockLevel = saved("SKILL_UNLOCK_LEVEL").Equals(string.Empty) ? 1 : SavedInt(saved("SKILL_UNLOCK_LEVEL"));
         DataSkill.LoadUsedData(new string[] { saved("USE_SKILL"), saved("USE_SKILL2"), saved("USE_SKILL3") });
 
         DataMap.LoadChallengeableMapStages(saved("CHALLENGEABLE_STAGE_INDEX"));
-        if (int.TryParse(saved("CHALLENGEABLE_MAP_INDEX"), out int challengeableMap))
-            DataMap.ChallengeableMapIndex = challengeableMap;
-        if (int.TryParse(saved("CURRENT_MAP_INDEX"), out int currentMap))
-            DataMap.SetCurrentMap(currentMap);
-        if (int.TryParse(saved("CURRENT_STAGE_INDEX"), out int currentStage))
-            DataMap.CurrentMap.CurrentStageIndex = currentStage;
-        if (int.TryParse(saved("CHALLENGE_BEST_LEVEL"), out int bestLevel))
-            DataChallenge.BestLevel = bestLevel;
+        DataMap.ChallengeableMapIndex = SavedInt(saved("CHALLENGEABLE_MAP_INDEX"));
+        DataMap.SetCurrentMap(SavedInt(saved("CURRENT_MAP_INDEX")));
+        DataMap.CurrentMap.CurrentStageIndex = SavedInt(saved("CURRENT_STAGE_INDEX"));
+        DataChallenge.BestLevel = SavedInt(saved("CHALLENGE_BEST_LEVEL"));
 
         DataObtainBox.SetLocked6Slot(true);
         DataObtainBox.LoadMember(saved("OBTAIN_BOX"));
@@ -191,6 +186,15 @@ public class GameManager : MonoBehaviour
         DataObtainCape.Load(saved("OBTAIN_CAPE"));
         DataObtainPet.Load(saved("PET_DATA"));
         RuneManager.LoadObtainData(saved("obtain_rune_data"));
+    }
+
+    /// <summary>
+    /// A saved number, or 0 when the member has none yet.
+    /// </summary>
+    private static int SavedInt(string text)
+    {
+        int value;
+        return int.TryParse(text, out value) ? value : 0;
     }
 
     public int GetLevel(BigInteger exp)

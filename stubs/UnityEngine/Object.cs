@@ -10,7 +10,7 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name { get; set; } = "";
+        public virtual string name { get; set; } = "";
 
         public static bool operator ==(Object a, Object b)
         {
@@ -127,6 +127,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string tag) { return gameObject.tag == tag; }
 
