@@ -41,6 +41,7 @@ public static class Scenes
     public static T Play<T>() where T : IngameManagerBase
     {
         MainManager main = Host.Create<MainManager>("Main", null, m => m.mainCamera.gameObject.SetActive(true));
+        main.gameObject.AddComponent<GenFragment>();
         ObjectPoolManager pools = Host.Create<ObjectPoolManager>("Pools", null, p =>
         {
             foreach (ObjectPool pool in p.blockPoolList)
@@ -84,9 +85,11 @@ public static class Scenes
     }
 
     /// <summary>An attack object of a skill, as a skill would make it.</summary>
-    public static Attack MakeAttack(string skill, long power)
+    public static Attack MakeAttack(string skill, long power) { return MakeAttack<Attack>(skill, power); }
+
+    public static T MakeAttack<T>(string skill, long power) where T : Attack
     {
-        Attack attack = new GameObject("attack").AddComponent<Attack>();
+        T attack = new GameObject("attack").AddComponent<T>();
         attack.skillname = skill;
         attack.power = power;
         attack.gameObject.AddComponent<Collider2D>();

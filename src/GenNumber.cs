@@ -3,12 +3,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the damage of the last hit while damage numbers are on.
+/// Shows the damage of the last hit while damage numbers are on; a finishing hit also throws the
+/// play scene's fragments from here.
 /// </summary>
 public class GenNumber : MonoBehaviour
 {
     public Text numberText;
-    public GenFragment genFragment;
 
     public void gen(BigInteger damage, bool isCri, bool delete)
     {
@@ -16,7 +16,11 @@ public class GenNumber : MonoBehaviour
             return;
         numberText.text = LocalizeManager.GetNumText(damage);
         numberText.color = isCri ? Color.cyan : Color.white;
-        if (delete && genFragment != null)
-            genFragment.gen();
+        GenFragment[] fragments = FindObjectsOfType<GenFragment>();
+        if (delete && fragments.Length > 0)
+        {
+            fragments[0].transform.position = transform.position;
+            fragments[0].gen();
+        }
     }
 }

@@ -138,3 +138,116 @@ public class PlayTests
         Assert.False(main.IsShakeCamera());
     }
 }
+
+public class SkillObjectTests
+{
+    static GameObject Inactive(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go;
+    }
+
+    [Fact]
+    public void BulletsComeTwentyAtATimeExplodeAtAWallAndStartThePoisonCloud()
+    {
+        TestGame.Start();
+        GameManager.Instance.StartStory();
+        Host.RunUntil(() => MainManager.Instance != null, 2f);
+        GameObject cloud = Inactive("cloud");
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject part = Inactive("part" + i);
+            part.AddComponent<Animator>();
+            part.transform.SetParent(cloud.transform);
+        }
+        MainManager.Instance.posionCloudPrefab = Host.Prefab(cloud.AddComponent<PosionCloud>());
+
+        GameObject bullet = Inactive("bullet");
+        foreach (var type in new[] { typeof(Collider2D), typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer), typeof(AttackMulti) })
+            bullet.AddComponent(type);
+        ResourceManager.Instance.bulletPrefabs = new IronBulletBase[] { Host.Prefab(bullet.AddComponent<ToxicBullet>()) };
+
+        IronBulletBase shot = IronBulletBase.PopBullet(0);
+        Assert.Equal(20, Object.FindObjectsOfType<ToxicBullet>().Length + 19);
+        shot.InitBulletAndShoot(Vector3.zero, 1f, 3f, 2f);
+        Assert.Equal(3f, shot.GetComponent<Rigidbody2D>().velocity.x);
+
+        var wall = new GameObject("wall") { tag = "wall" };
+        Host.Trigger(shot.gameObject, wall);
+        Assert.Equal("Explosion0", shot.GetComponent<Animator>().playedState);
+        PosionCloud poison = Object.FindObjectsOfType<PosionCloud>().Single();
+        Host.Run(1f);
+        Assert.True(poison.Clouds[0].gameObject.activeSelf);
+        Assert.Equal("Cloud", poison.Clouds[0].playedState);
+
+        shot.gameObject.SendMessage("DestroyBullet");
+        Assert.False(shot.gameObject.activeSelf);
+        IronBulletBase last = null;
+        for (int i = 0; i < 20; i++)
+            last = IronBulletBase.PopBullet(0);
+        Assert.Same(shot, last);
+    }
+
+    [Fact]
+    public void ARiftHitWithTheRiftRuneMountedFollowsUpWithItsShare()
+    {
+        TimeattackManager play = PlayTestsAccess.StartStage(2);
+        var rune = new DataObtainRune(RuneManager.dataRuneList[4], 0, 1f, 0, -1, -1);
+        RuneEffectManager.Instance.SettingMountingData(new System.Collections.Generic.List<DataObtainRune> { rune });
+        Assert.Equal(1.1f, RuneEffectManager.Instance.GetRuneEff(0, "균열해체".GetHashCode()), 3);
+
+        RiftAttack rift = Scenes.MakeAttack<RiftAttack>("rift", 100);
+        GameObject follow = Inactive("follow");
+        rift.skillRiftRune = Host.Prefab(follow.AddComponent<RiftRuneAttack>()).gameObject;
+        Block block = Object.FindObjectsOfType<Block>().First();
+        Host.Trigger(block.gameObject, rift.gameObject);
+        Assert.Equal(new BigInteger(100), rift.totalD);
+
+        rift.MakeRuneEffect();
+        RiftRuneAttack made = Object.FindObjectsOfType<RiftRuneAttack>().Single();
+        Assert.Equal(new BigInteger(10), made.damage);
+    }
+
+    [Fact]
+    public void FragmentsFlyOnlyWhileDamageNumbersAreOn()
+    {
+        PlayTestsAccess.StartStage(0);
+        Block[] blocks = Object.FindObjectsOfType<Block>();
+        Host.Trigger(blocks[0].gameObject, Scenes.MakeAttack("punch", 1000).gameObject);
+        Host.Run(0.5f);
+        Assert.Equal(4, Object.FindObjectsOfType<Fragment>().Length);
+
+        MainManager.Instance.ChangeDamageNumEffectActive();
+        Host.Trigger(blocks[1].gameObject, Scenes.MakeAttack("punch", 1000).gameObject);
+        Host.Run(0.5f);
+        Assert.Equal(4, Object.FindObjectsOfType<Fragment>().Length);
+        Host.Run(3f);
+        Assert.Empty(Object.FindObjectsOfType<Fragment>());
+    }
+
+    [Fact]
+    public void TheLauncherThrowsABlockWithTheHitPointsItIsGiven()
+    {
+        TimeattackManager play = PlayTestsAccess.StartStage(0);
+        BlockMechanic launcher = Host.Create<BlockMechanic>("launcher");
+        int before = play.boxCount;
+        launcher.GenBox();
+        Assert.Equal(before + 1, play.boxCount);
+        Block thrown = Object.FindObjectsOfType<Block>().Single(b => b.hp.CompareTo(new BigInteger(100000)) == 0);
+        Assert.InRange(thrown.GetComponent<Rigidbody2D>().velocity.x, 6f, 14f);
+    }
+}
+
+static class PlayTestsAccess
+{
+    public static TimeattackManager StartStage(int stage)
+    {
+        TestGame.Start();
+        DataMap.SetCurrentMap(0);
+        DataMap.CurrentMap.CurrentStageIndex = stage;
+        GameManager.Instance.StartStory();
+        Assert.True(Host.RunUntil(() => TimeattackManager.Instance != null && TimeattackManager.Instance.ingameState == IngameState.Play, 5f));
+        return TimeattackManager.Instance;
+    }
+}

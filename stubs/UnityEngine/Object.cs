@@ -114,6 +114,12 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public bool CompareTag(string tag) { return this.tag == tag; }
 
+        /// <summary>Calls the method by name on every behaviour of this object, as an animation event does.</summary>
+        public void SendMessage(string methodName)
+        {
+            foreach (Component c in components.ToArray()) if (c is MonoBehaviour mb) Engine.Send(mb, methodName);
+        }
+
         /// <summary>Sends the message to every active behaviour of this object and its children.</summary>
         public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
