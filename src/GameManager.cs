@@ -157,6 +157,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < levels.Length; i++)
             levels[i] = questLevels.ContainsKey(i.ToString()) ? Convert.ToInt32(questLevels[i.ToString()]) : 0;
         QuestDataManager.Instance.LoadLevelIndexToDic(levels);
+        PlayTypeQuestDataManager.Instance.Load();
 
         isStarted = true;
         SceneManager.LoadScene("NewMenu");

@@ -40,7 +40,7 @@ public class GooglePlayManager : MonoBehaviour
         if (Social.localUser.authenticated)
             Social.ShowLeaderboardUI();
         else
-            GameManager.Instance.Alert(LocalizeManager.instance.GetString(446));
+            GameManager.Instance.Alert(LocalizeManager.instance.GetString(447));
     }
 
     public void ShowAchievements()
@@ -48,6 +48,6 @@ public class GooglePlayManager : MonoBehaviour
         if (Social.localUser.authenticated)
             Social.ShowAchievementsUI();
         else
-            GameManager.Instance.Alert(LocalizeManager.instance.GetString(446));
+            GameManager.Instance.Alert(LocalizeManager.instance.GetString(447));
     }
 }

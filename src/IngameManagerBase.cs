@@ -64,6 +64,7 @@ public abstract class IngameManagerBase : MonoBehaviour
         if (ingameState != IngameState.Ready)
             yield break;
         ingameState = IngameState.Play;
+        PlayTypeQuestDataManager.AddPlay(this is MainChallengeManager ? "challenge" : "story");
         OnGamePlayStart();
     }
 

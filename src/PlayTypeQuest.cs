@@ -1,18 +1,19 @@
 /// <summary>
-/// One level of the play-count quest: how many plays of its kind were made since it started.
+/// One level of the play-count quest: how many plays of the kind its detail names were made since
+/// it started.
 /// </summary>
 public class PlayTypeQuest
 {
-    public string detailType;
-    public int startCount;
+    public readonly string detailNeedStr;
+    public long startCount;
 
-    public PlayTypeQuest(string detailType)
+    public PlayTypeQuest(string detailNeedStr)
     {
-        this.detailType = detailType;
+        this.detailNeedStr = detailNeedStr;
     }
 
     public long GetQuestNumForNeedNum()
     {
-        return PlayTypeQuestDataManager.GetPlayCount(detailType) - startCount;
+        return PlayTypeQuestDataManager.GetPlayCount(detailNeedStr) - startCount;
     }
 }

@@ -2,12 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Counts the plays of each kind and the play-count quests that measure them.
+/// Counts the plays of each kind ("story", "challenge") and keeps one play-count quest per level of
+/// the play-type quest.
 /// </summary>
 public class PlayTypeQuestDataManager : MonoBehaviour
 {
     private static PlayTypeQuestDataManager instance;
     public static PlayTypeQuestDataManager Instance { get { return instance; } }
+
+    public const int PlayQuestType = 2;
 
     public List<PlayTypeQuest> playTypeQuestList = new List<PlayTypeQuest>();
     private static readonly Dictionary<string, long> playCounts = new Dictionary<string, long>();
@@ -17,18 +20,37 @@ public class PlayTypeQuestDataManager : MonoBehaviour
         instance = this;
     }
 
-    public static long GetPlayCount(string detailType)
+    /// <summary>
+    /// One entry per level of the play-type quest; the current level's count starts now.
+    /// </summary>
+    public void Load()
+    {
+        playTypeQuestList = new List<PlayTypeQuest>();
+        foreach (QuestData data in QuestDataManager.QuestDic[PlayQuestType])
+            playTypeQuestList.Add(new PlayTypeQuest(data.detailNeedStr));
+        PlayCurrentIndexQuest();
+    }
+
+    public static long GetPlayCount(string detailNeedStr)
     {
         long count;
-        return playCounts.TryGetValue(detailType, out count) ? count : 0;
+        return playCounts.TryGetValue(detailNeedStr, out count) ? count : 0;
     }
 
-    public static void AddPlay(string detailType)
+    /// <summary>
+    /// A play of this kind was made.
+    /// </summary>
+    public static void AddPlay(string detailNeedStr)
     {
-        playCounts[detailType] = GetPlayCount(detailType) + 1;
+        playCounts[detailNeedStr] = GetPlayCount(detailNeedStr) + 1;
     }
 
+    /// <summary>
+    /// The quest at the current level starts counting from here.
+    /// </summary>
     public void PlayCurrentIndexQuest()
     {
+        int level = Mathf.Clamp(QuestDataManager.Instance.LevelIndexByQuestTypeDic[PlayQuestType], 0, playTypeQuestList.Count - 1);
+        playTypeQuestList[level].startCount = GetPlayCount(playTypeQuestList[level].detailNeedStr);
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Tells the quest list that the quest page's button was tapped.
+/// The quest page's button: a tap tells the quest list, and the quest badge is kept up to date
+/// once a second.
 /// </summary>
 public class QuestAlertUpdater : MonoBehaviour
 {
@@ -11,14 +14,27 @@ public class QuestAlertUpdater : MonoBehaviour
 
     public event Action OnClickQuestPageButton;
 
+    public Button questPageButton;
+
+    private readonly WaitForSeconds wait1000 = new WaitForSeconds(1f);
+
     void Awake()
     {
         instance = this;
+        questPageButton.onClick.AddListener(() =>
+        {
+            if (OnClickQuestPageButton != null)
+                OnClickQuestPageButton();
+        });
     }
 
-    public void ClickQuestPageButton()
+    IEnumerator Start()
     {
-        if (OnClickQuestPageButton != null)
-            OnClickQuestPageButton();
+        while (true)
+        {
+            if (QuestManager.Instance != null && QuestManager.Instance.isStartDone)
+                QuestManager.Instance.ShowAlertOfQuest();
+            yield return wait1000;
+        }
     }
 }

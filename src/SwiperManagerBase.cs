@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A list that slides sideways to the chosen entry. Entries sit space apart from paddingLeft; Go
-/// selects one and moves the content until it is centred, and IsMove holds while it moves.
+/// moves the content until the entry is centred, IsMove holds while it moves, and the entry is
+/// selected when it arrives.
 /// </summary>
 public abstract class SwiperManagerBase : MonoBehaviour
 {
@@ -17,6 +18,7 @@ public abstract class SwiperManagerBase : MonoBehaviour
     public int currentIndex;
 
     private float targetX;
+    private bool selectOnArrival;
 
     public bool IsMove
     {
@@ -46,16 +48,14 @@ public abstract class SwiperManagerBase : MonoBehaviour
     {
         if (swiperList.Count == 0)
             return;
-        index = Mathf.Clamp(index, 0, swiperList.Count - 1);
+        currentIndex = Mathf.Clamp(index, 0, swiperList.Count - 1);
         for (int i = 0; i < swiperList.Count; i++)
         {
-            if (i != index)
+            if (i != currentIndex)
                 swiperList[i].Unselect();
         }
-        currentIndex = index;
-        swiperList[index].Select();
-        targetX = -(paddingLeft + space * index);
-        Select(swiperList[index]);
+        targetX = -(paddingLeft + space * currentIndex);
+        selectOnArrival = IsMove;
     }
 
     protected virtual void Select(SwiperListBase one)
@@ -69,5 +69,12 @@ public abstract class SwiperManagerBase : MonoBehaviour
         if (Mathf.Abs(position.x - targetX) <= 1f)
             position.x = targetX;
         content.localPosition = position;
+
+        if (selectOnArrival && !IsMove)
+        {
+            selectOnArrival = false;
+            swiperList[currentIndex].Select();
+            Select(swiperList[currentIndex]);
+        }
     }
 }

@@ -36,7 +36,7 @@ public class PlayTests
         Assert.Equal(new Color(0, 0, 0, 0.15f), stages.swiperList[2].GetComponent<Text>().color);
 
         stages.Go(2);
-        Host.Step();
+        Host.Run(1f);
         Assert.False(stages.GetComponentsInChildren<Button>(true).First().interactable);
 
         stages.Go(0);

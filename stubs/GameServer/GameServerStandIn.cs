@@ -56,6 +56,10 @@ namespace GameServer
         readonly Dictionary<string, Member> byToken = new Dictionary<string, Member>();
         readonly Dictionary<int, Clan> clans = new Dictionary<int, Clan>();
         int nextChatId = 1;
+        int? questLevelAnswer;
+
+        /// <summary>For a test: the next quest claim is answered with this level, as a server with other records would.</summary>
+        public void AnswerNextQuestLevel(int level) { questLevelAnswer = level; }
         public readonly List<(string path, Dictionary<string, string> fields)> requests = new List<(string, Dictionary<string, string>)>();
 
         public string Url { get; }
@@ -195,7 +199,8 @@ namespace GameServer
                     return a;
                 case "quest/complete.php":
                     m.questLevels[Int(f, "questType")] = Int(f, "questLevel") + 1;
-                    a["QUEST_LEVEL"] = Int(f, "questLevel") + 1;
+                    a["QUEST_LEVEL"] = questLevelAnswer ?? Int(f, "questLevel") + 1;
+                    questLevelAnswer = null;
                     return a;
                 case "ad/show.php":
                     a["REMAIN_SECONDS"] = 600;
