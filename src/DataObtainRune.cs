@@ -50,12 +50,17 @@ public class DataObtainRune
 
     public string info
     {
-        get { return string.Format(runeData.info, realValue.ToString("P1")); }
+        get { return string.Format(runeData.info, Percent(realValue)); }
     }
 
     public string infoMinMaxValue
     {
-        get { return string.Format(runeData.info, runeData.minValue[grade].ToString("P1") + " ~ " + runeData.maxValue[grade].ToString("P1")); }
+        get { return string.Format(runeData.info, Percent(runeData.minValue[grade]) + " ~ " + Percent(runeData.maxValue[grade])); }
+    }
+
+    private static string Percent(float value)
+    {
+        return (value * 100f).ToString("0.0") + "%";
     }
 
     public bool isMoutingAnyDeck

@@ -187,6 +187,7 @@ public class GameManager : MonoBehaviour
         DataObtainCape.Load(saved("OBTAIN_CAPE"));
         DataObtainPet.Load(saved("PET_DATA"));
         RuneManager.LoadObtainData(saved("obtain_rune_data"));
+        RuneEffectManager.Instance.SettingMountingData(RuneManager.dataObtainRuneList);
     }
 
     /// <summary>
