@@ -24,6 +24,7 @@ public static class Scenes
         {
             g.alertCanvas.gameObject.AddComponent<AudioSource>();
             g.alertCanvas.gameObject.SetActive(false);
+            g.purchaseLoadingPanelObj.SetActive(false);
         });
         GameObject go = gm.gameObject;
         Host.Add<NetworkingManager>(go, n => { n.errorAlert.SetActive(false); n.loadingAlert.SetActive(false); });
@@ -32,6 +33,12 @@ public static class Scenes
         Host.Add<QuestDataManager>(go);
         Host.Add<RuneEffectManager>(go);
         Host.Add<PlayTypeQuestDataManager>(go);
+        Host.Add<ObtainMaskManager>(go, o => o.resultPanel.SetActive(false));
+        Host.Add<GloveManager>(go);
+        Host.Add<UnityAdsController>(go);
+        Host.Add<IAPManager>(go);
+        Host.Add<FbManager>(go);
+        Host.Add<GooglePlayManager>(go);
         Host.OnScene("Story", () => Play<TimeattackManager>());
         Host.OnScene("Challenge", () => Play<MainChallengeManager>());
         return gm;

@@ -3,7 +3,7 @@ using System.Text;
 
 /// <summary>
 /// An owned cape: its table row, grade, the challenge level it came from and, for the top grade, a
-/// second mask (Z). One equipped cape per deck.
+/// second cape (Z). One equipped cape per deck.
 /// </summary>
 public class DataObtainCape
 {
@@ -69,8 +69,12 @@ public class DataObtainCape
         }
     }
 
-    public static void Load(string text)
+    /// <summary>
+    /// The owned list from its save text, and the one equipped per deck.
+    /// </summary>
+    public static void Load(string text, int[] usedIndex)
     {
+        UseIndexArray = usedIndex;
         _list = new List<DataObtainCape>();
         foreach (string row in text.Split('\n'))
         {

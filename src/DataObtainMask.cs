@@ -69,8 +69,12 @@ public class DataObtainMask
         }
     }
 
-    public static void Load(string text)
+    /// <summary>
+    /// The owned list from its save text, and the one equipped per deck.
+    /// </summary>
+    public static void Load(string text, int[] usedIndex)
     {
+        UseIndexArray = usedIndex;
         _list = new List<DataObtainMask>();
         foreach (string row in text.Split('\n'))
         {

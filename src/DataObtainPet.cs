@@ -25,8 +25,9 @@ public class DataObtainPet
         }
     }
 
-    public static void Load(string text)
+    public static void Load(string text, int[] usedIndex)
     {
+        UseIndexArray = usedIndex;
         _list = new List<int>();
         foreach (string row in text.Split('\n'))
         {

@@ -182,12 +182,24 @@ public class GameManager : MonoBehaviour
 
         DataObtainBox.SetLocked6Slot(true);
         DataObtainBox.LoadMember(saved("OBTAIN_BOX"));
-        DataObtainGlove.Load(saved("OBTAIN_GLOVE"), new int[] { -1, -1, -1 });
-        DataObtainMask.Load(saved("OBTAIN_MASK"));
-        DataObtainCape.Load(saved("OBTAIN_CAPE"));
-        DataObtainPet.Load(saved("PET_DATA"));
+        DataObtainGlove.Load(saved("OBTAIN_GLOVE"), UsedIndexes(saved, "OBTAIN_GLOVE_USE_INDEX"));
+        DataObtainMask.Load(saved("OBTAIN_MASK"), UsedIndexes(saved, "OBTAIN_MASK_USE_INDEX"));
+        DataObtainCape.Load(saved("OBTAIN_CAPE"), UsedIndexes(saved, "OBTAIN_CAPE_USE_INDEX"));
+        DataObtainPet.Load(saved("PET_DATA"), UsedIndexes(saved, "PET_USE_INDEX"));
         RuneManager.LoadObtainData(saved("obtain_rune_data"));
         RuneEffectManager.Instance.SettingMountingData(RuneManager.dataObtainRuneList);
+    }
+
+    /// <summary>
+    /// What each of the three decks has equipped, saved as KEY, KEY2 and KEY3; -1 for none.
+    /// </summary>
+    private static int[] UsedIndexes(Func<string, string> saved, string key)
+    {
+        string[] keys = { key, key + "2", key + "3" };
+        int[] result = new int[3];
+        for (int i = 0; i < 3; i++)
+            result[i] = saved(keys[i]).Equals(string.Empty) ? -1 : SavedInt(saved(keys[i]));
+        return result;
     }
 
     /// <summary>

@@ -17,15 +17,28 @@ public class IAPManager : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// The loading panel holds until the purchase is answered; a package's box is opened into the
+    /// owned gear before the purchase is recorded.
+    /// </summary>
     public void Buy(int packageIndex)
     {
         buyIndex = packageIndex;
+        GameManager.Instance.purchaseLoadingPanelObj.SetActive(true);
         Store.Purchase(productIds[packageIndex], paid =>
         {
             if (!paid)
+            {
+                GameManager.Instance.purchaseLoadingPanelObj.SetActive(false);
                 return;
+            }
             DataPackage package = DataPackage.GetAt(packageIndex);
-            DataObtainBox box = package.boxId == -1 ? null : DataObtainBox.AddByFree(package.boxId);
+            DataObtainBox box = null;
+            if (package.boxId != -1)
+            {
+                box = DataObtainBox.AddByFree(package.boxId);
+                ObtainMaskManager.Instance.Roll(box);
+            }
             NetworkingManager.Instance.StartSaveBuyInApp(packageIndex, box);
         });
     }

@@ -38,6 +38,7 @@ public class SettingManager : MonoBehaviour
     {
         ToggleSoundUi();
         ToggleVibrateUi();
+        ToggleDamageNumEffectUi();
 
         // The password line is masked until ReceivePassword supplies the real value.
         idText.text = $"<size=40>{LocalizeManager.instance.GetString(218)} :</size> {GameManager.Instance.MemberNo}";

@@ -6,7 +6,7 @@ using UnityEngine;
 /// moves the content until the entry is centred, IsMove holds while it moves, and the entry is
 /// selected when it arrives.
 /// </summary>
-public abstract class SwiperManagerBase : MonoBehaviour
+public class SwiperManagerBase : MonoBehaviour
 {
     public Canvas rootCanvas;
     public List<SwiperListBase> swiperList = new List<SwiperListBase>();
@@ -42,7 +42,10 @@ public abstract class SwiperManagerBase : MonoBehaviour
         }
     }
 
-    protected abstract void SwiperListInit(SwiperListBase one, int index);
+    protected virtual void SwiperListInit(SwiperListBase one, int index)
+    {
+        one.Init(index);
+    }
 
     public void Go(int index)
     {

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -16,6 +17,22 @@ public class UnityAdsController : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    /// <summary>
+    /// The cooldowns count down on real time.
+    /// </summary>
+    IEnumerator Start()
+    {
+        WaitForSecondsRealtime wait = new WaitForSecondsRealtime(1f);
+        while (true)
+        {
+            yield return wait;
+            if (remainSecondsBoost > 0)
+                remainSecondsBoost--;
+            if (remainSecondsRewardDia > 0)
+                remainSecondsRewardDia--;
+        }
     }
 
     public static string GetRemainTimeStr(int totalSeconds)

@@ -121,7 +121,7 @@ public class QuestTests
         TestGame.Network.SaveAds(3);
         Host.Run(0.5f);
         Assert.Equal(1, UnityAdsController.showCount);
-        Assert.Equal(600, UnityAdsController.remainSecondsRewardDia);
+        Assert.InRange(UnityAdsController.remainSecondsRewardDia, 599, 600);
         Assert.Equal(3, GameManager.Instance.Cash);
         Host.Run(1f);
         Assert.Equal("1 / 1", TextOf(quests.GetQuestListByQuestType(4), "questContentsText").text);
