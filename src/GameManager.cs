@@ -141,6 +141,7 @@ public class GameManager : MonoBehaviour
         MemberNo = Convert.ToInt32(dic["mb_no"]);
         nickname = dic["nickname"].ToString();
         TotalUserNum = Convert.ToInt32(dic["total_user_num"]);
+        ClanManager.clanId = Convert.ToInt32(dic["clan_id"]);
         Coin = Convert.ToInt64(dic["REMAIN_COIN"]);
         Cash = Convert.ToInt32(dic["REMAIN_CASH"]);
         TrollToken = Convert.ToInt32(dic["REMAIN_MASKTOKEN"]);

@@ -148,6 +148,9 @@ namespace GameServer
         static int Int(Dictionary<string, string> f, string key) { return f.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : 0; }
         static long Long(Dictionary<string, string> f, string key) { return f.TryGetValue(key, out string v) && long.TryParse(v, out long l) ? l : 0; }
 
+        /// <summary>Clan spending the clan's own dia pays, not the member.</summary>
+        static readonly HashSet<string> clanSpending = new HashSet<string> { "clan/buy.rune.php", "clan/mark.change.php", "clan/expand.php" };
+
         static readonly HashSet<string> notSaved = new HashSet<string> { "TOKEN", "CHECKSUM", "needCoin", "needCash", "needToken", "rewardCoin", "rewardCash", "rewardToken", "rewardExp", "level", "REMAIN_POINT", "message", "name", "mb_no", "password" };
 
         Dictionary<string, object> Goods(Member m, int code = 200)
@@ -170,11 +173,12 @@ namespace GameServer
         object Answer(string path, Dictionary<string, string> f)
         {
             if (path == "rank/clan.php")
-                return new Dictionary<string, object> { ["resultCode"] = 200, ["clans"] = clans.Values.OrderByDescending(c => c.raidDamage).Select(c => ClanJson(c, null, false)).ToList() };
+                return new Dictionary<string, object> { ["resultCode"] = 200, ["clans"] = clans.Values.OrderByDescending(c => c.raidDamage).Select(c => ClanJson(c, null, 0)).ToList() };
 
             Member m = MemberOf(f.TryGetValue("TOKEN", out string token) ? token : "");
+            bool clanPays = clanSpending.Contains(path);
             m.coin += Long(f, "rewardCoin") - Long(f, "needCoin");
-            m.cash += Int(f, "rewardCash") - Int(f, "needCash");
+            m.cash += Int(f, "rewardCash") - (clanPays ? 0 : Int(f, "needCash"));
             m.maskToken += Int(f, "rewardToken") - Int(f, "needToken");
             if (f.TryGetValue("rewardExp", out string rewardExp) && BigInteger.TryParse(rewardExp, out BigInteger exp)) m.exp += exp;
             if (f.ContainsKey("level")) m.level = Int(f, "level");
@@ -192,6 +196,7 @@ namespace GameServer
                     a["can_daily_reward"] = m.canDailyReward;
                     a["daily_reward_index"] = m.joinCount - 1;
                     a["saved"] = m.saved;
+                    a["clan_id"] = m.clanId;
                     a["quest_levels"] = m.questLevels;
                     return a;
                 case "user/daily_reward.php":
@@ -253,7 +258,7 @@ namespace GameServer
                     Join(m, clan);
                     return a;
                 case "join.list.php":
-                    return new Dictionary<string, object> { ["resultCode"] = 200, ["clans"] = clans.Values.Where(c => c.members.Count < c.maxMembers).Select(c => ClanJson(c, null, false)).ToList() };
+                    return new Dictionary<string, object> { ["resultCode"] = 200, ["clans"] = clans.Values.Where(c => c.members.Count < c.maxMembers).Select(c => ClanJson(c, null, 0)).ToList() };
                 case "join.php":
                     {
                         Clan target = ClanById(Int(f, "clan_id"));
@@ -264,12 +269,16 @@ namespace GameServer
                     }
             }
             if (clan == null)
-                return path == "get.php" ? Error("No clan.") : Error("Not in a clan.");
+            {
+                if (path != "get.php") return Error("Not in a clan.");
+                a["clan_id"] = -1;
+                return a;
+            }
             bool owner = clan.ownerMbNo == m.mbNo;
             switch (path)
             {
                 case "get.php":
-                    foreach (var pair in ClanJson(clan, m, true)) a[pair.Key] = pair.Value;
+                    foreach (var pair in ClanJson(clan, m, Int(f, "prev_chat_id"))) a[pair.Key] = pair.Value;
                     return a;
                 case "setting.php":
                     clan.message = f["message"];
@@ -283,11 +292,14 @@ namespace GameServer
                     clan.chats.Add(Chat(m, "", "0", Int(f, "needCash")));
                     return a;
                 case "mark.change.php":
+                    clan.dia -= Int(f, "needCash");
                     clan.mark = (clan.mark + 1) % 10;
                     return a;
                 case "buy.rune.php":
+                    clan.dia -= Int(f, "needCash");
                     return a;
                 case "expand.php":
+                    clan.dia -= (clan.maxMembers - 7) * 100;
                     clan.maxMembers += 5;
                     return a;
                 case "fire.php":
@@ -332,7 +344,8 @@ namespace GameServer
             return new Dictionary<string, object> { ["chat_id"] = nextChatId++, ["nickname"] = m.nickname, ["mb_no"] = m.mbNo, ["message"] = message, ["damage"] = damage, ["donate_cash"] = donate };
         }
 
-        Dictionary<string, object> ClanJson(Clan c, Member me, bool full)
+        /// <summary>A clan as the client reads it; for a member of it, also the chat lines after prevChatId.</summary>
+        Dictionary<string, object> ClanJson(Clan c, Member me, int prevChatId)
         {
             var members = c.members.Select(MemberByNo).Where(x => x != null).ToList();
             var json = new Dictionary<string, object>
@@ -347,19 +360,20 @@ namespace GameServer
                 ["member_max_count"] = c.maxMembers,
                 ["current_raid_damage"] = c.raidDamage.ToString(),
                 ["clan_current_raid_level"] = c.raidLevel,
+                ["clan_raid_next_hp"] = 1000f * c.raidLevel,
                 ["rank"] = clans.Values.Count(x => x.raidDamage > c.raidDamage) + 1,
                 ["rank_rate"] = (float)(clans.Values.Count(x => x.raidDamage > c.raidDamage) + 1) / clans.Count,
                 ["members"] = members.Select(x => new Dictionary<string, object>
                 {
                     ["clan_id"] = c.id, ["mb_no"] = x.mbNo, ["nickname"] = x.nickname, ["level"] = x.level,
-                    ["clan_position"] = x.mbNo == c.ownerMbNo ? 1 : 0, ["clan_damage"] = x.clanDamage.ToString(),
+                    ["clan_position"] = x.mbNo == c.ownerMbNo ? 1 : 0, ["clan_damage"] = x.clanDamage.ToString(), ["is_online"] = true,
                 }).ToList(),
             };
-            if (full && me != null)
+            if (me != null)
             {
                 json["clan_position"] = me.mbNo == c.ownerMbNo ? 1 : 0;
                 json["my_damage"] = (float)me.clanDamage;
-                json["chats"] = c.chats;
+                json["chats"] = c.chats.Where(x => (int)x["chat_id"] > prevChatId).ToList();
                 json["prev_chat_id"] = c.chats.Count == 0 ? -1 : (int)c.chats[c.chats.Count - 1]["chat_id"];
             }
             return json;
