@@ -88,12 +88,11 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The strings are loaded by LocalizeManager itself. Challenge before masks, gloves and capes; boxes
-    /// before the daily reward.
+    /// The strings and the art were loaded by LocalizeManager and ResourceManager as they woke.
+    /// Challenge before masks, gloves and capes; boxes before the daily reward.
     /// </summary>
     private void LoadTables()
     {
-        ResourceManager.Instance.Load();
 
         DataSkill.Load(Table("Skill"));
         DataPackage.Load(Table("Package"));
@@ -265,5 +264,27 @@ public class GameManager : MonoBehaviour
 
     public void CouponSubmit(string code)
     {
+        StartCoroutine(IeCouponSubmit(code));
+    }
+
+    /// <summary>
+    /// The server checks the code; its answer, or its refusal, is alerted.
+    /// </summary>
+    private IEnumerator IeCouponSubmit(string code)
+    {
+        NETForm form = new NETForm();
+        form.AddFieldWithChecksum("TOKEN", Token);
+        form.AddFieldWithChecksum("coupon", code);
+        form.AddChecksum();
+        WWW www = new WWW(Const.URL_BASE + "coupon/use.php", form);
+        yield return www;
+
+        if (www.error != null)
+        {
+            NetworkingManager.Instance.NetworkError();
+            yield break;
+        }
+        JsonIntegratedReturn json = JsonUtility.FromJson<JsonIntegratedReturn>(www.text);
+        Alert(json.resultCode == 200 ? LocalizeManager.instance.GetString(448) : json.error);
     }
 }

@@ -34,9 +34,10 @@ public class ResourceManager : MonoBehaviour
             return;
         }
         instance = this;
+        Load();
     }
 
-    public void Load()
+    private void Load()
     {
         BackgroundImgs = Resources.LoadAll<Sprite>("Background");
         capePack = Resources.LoadAll<Sprite>("Cape");

@@ -225,7 +225,8 @@ namespace GameServer
                         Member other = MemberByNo(Int(f, "mb_no"));
                         if (other == null) return new Dictionary<string, object> { ["resultCode"] = 898 };
                         if (other.password == null || other.password != f["password"]) return new Dictionary<string, object> { ["resultCode"] = 899 };
-                        return a;
+                        byToken[m.token] = other;
+                        return Goods(other);
                     }
                 case "user/get.php":
                     {
