@@ -6,15 +6,7 @@ using Xunit;
 
 public class PlayTests
 {
-    static TimeattackManager StartStage(int stage)
-    {
-        TestGame.Start();
-        DataMap.SetCurrentMap(0);
-        DataMap.CurrentMap.CurrentStageIndex = stage;
-        GameManager.Instance.StartStory();
-        Assert.True(Host.RunUntil(() => TimeattackManager.Instance != null && TimeattackManager.Instance.ingameState == IngameState.Play, 5f));
-        return TimeattackManager.Instance;
-    }
+    static TimeattackManager StartStage(int stage) { return PlayTestsAccess.StartStage(stage); }
 
     static void BreakAll()
     {
@@ -65,6 +57,11 @@ public class PlayTests
         Assert.Equal(500, GameManager.Instance.Coin);
         Assert.Equal(1, DataMap.CurrentMap.ChallengeStageIndex);
         Assert.Equal("stage/save.php", TestGame.Server.requests.Last().path);
+
+        play.NextStage();
+        Assert.True(Host.RunUntil(() => TimeattackManager.Instance != play && TimeattackManager.Instance.ingameState == IngameState.Play, 5f));
+        Assert.Equal("Forest 1", TimeattackManager.Instance.titleText.text);
+        Assert.Equal(4, TimeattackManager.Instance.boxCount);
     }
 
     [Fact]
