@@ -133,6 +133,19 @@ public class PlayTests
 
         main.ChangeShakeCameraActive();
         Assert.False(main.IsShakeCamera());
+
+        ImageChangeByCondition shake = null;
+        Host.Create<SettingManager>("Settings", null, settings =>
+        {
+            Button button = settings.GetComponentsInChildren<Button>().First(b => b.name == "CameraShakeButton");
+            button.gameObject.AddComponent<Image>();
+            shake = Host.Add<ImageChangeByCondition>(button.gameObject);
+        });
+        Host.Step();
+        Assert.False(shake.Condition);
+        Host.Click(shake.gameObject);
+        Assert.True(main.IsShakeCamera());
+        Assert.True(shake.Condition);
     }
 }
 
