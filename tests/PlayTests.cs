@@ -31,6 +31,11 @@ public class PlayTests
         Host.Run(1f);
         Assert.False(stages.GetComponentsInChildren<Button>(true).First().interactable);
 
+        DataMap.CurrentMap.ChallengeStageIndex = 1;
+        Host.Click(stages.GetComponentsInChildren<Button>(true).First(b => b.name == "btnGoLastLevel").gameObject);
+        Host.Run(1f);
+        Assert.Equal(1, stages.currentIndex);
+
         stages.Go(0);
         Host.Run(1f);
         Button go = stages.GetComponentsInChildren<Button>(true).First();
@@ -87,6 +92,9 @@ public class PlayTests
         Assert.True(Host.RunUntil(() => MainChallengeManager.Instance != null && MainChallengeManager.Instance.ingameState == IngameState.Play, 5f));
         MainChallengeManager play = MainChallengeManager.Instance;
         Boss boss = Object.FindObjectsOfType<Boss>().Single(b => b.name.EndsWith("(Clone)"));
+        Host.Run(1f);
+        Assert.InRange(play.boxCount, 5, 20);
+        Assert.Equal(" " + play.boxCount + " / 21", play.GetComponentsInChildren<Text>(true).First(t => t.name == "counttext").text);
         Assert.Equal("1,000", play.scoretext.text);
 
         boss.OnDamaged(new BigInteger(400));
