@@ -93,7 +93,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void LoadTables()
     {
-
         DataSkill.Load(Table("Skill"));
         DataPackage.Load(Table("Package"));
         DataMap.Load(Table("Map"));
@@ -104,7 +103,7 @@ public class GameManager : MonoBehaviour
         DataBox.Load(Table("Box"));
         DataDailyCheck.Load(Table("DailyCheck"));
         ItemRateFromBox.Load(Table("ItemRateFromBox"));
-        QuestDataManager.Instance.TryParseQuestData(Table("Quest").TrimEnd('\n'));
+        QuestDataManager.Instance.TryParseQuestData(Table("Quest"));
         RuneManager.LoadData(Table("Rune"));
         RuneManager.LoadRuneMaker(Table("RuneMaker"));
     }
@@ -151,6 +150,10 @@ public class GameManager : MonoBehaviour
 
         Dictionary<string, object> saved = dic["saved"] as Dictionary<string, object>;
         LoadMemberData(key => saved.ContainsKey(key) ? saved[key].ToString() : string.Empty);
+
+        Dictionary<string, object> boxSeconds = dic["box_remain_seconds"] as Dictionary<string, object>;
+        foreach (KeyValuePair<string, object> slot in boxSeconds)
+            DataObtainBox.SetBoxRemainSecond(int.Parse(slot.Key), Convert.ToInt32(slot.Value));
 
         Dictionary<string, object> questLevels = dic["quest_levels"] as Dictionary<string, object>;
         int[] levels = new int[QuestDataManager.QuestDic.Count];

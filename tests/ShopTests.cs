@@ -94,6 +94,24 @@ public class BoxTests
     }
 
     [Fact]
+    public void AWonBoxKeepsItsSlotAndTimeAcrossAStart()
+    {
+        string token = System.Guid.NewGuid().ToString("N");
+        TestGame.Start(token);
+        Host.Seed(1);
+        DataObtainBox box = DataObtainBox.Add(2);
+        NetworkingManager.Instance.StartSaveStageClear(box.order, 0, 0, 0, ScottGarland.BigInteger.zero);
+        Host.Run(0.5f);
+
+        TestGame.Start(token);
+        DataObtainBox restored = DataObtainBox.GetAt(0);
+        Assert.Equal(box.index, restored.index);
+        Assert.Equal(2, restored.ChallengeLevel);
+        Assert.Equal(BoxState.OPENING, restored.State);
+        Assert.InRange(restored.RemainTime, box.needTime - 3, box.needTime);
+    }
+
+    [Fact]
     public void AChangedBoxTableIsRefusedWithABan()
     {
         StartWith(dia: 100);

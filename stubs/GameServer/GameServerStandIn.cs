@@ -33,6 +33,7 @@ namespace GameServer
             public long clanDamage;
             public readonly Dictionary<string, string> saved = new Dictionary<string, string>();
             public readonly Dictionary<int, int> questLevels = new Dictionary<int, int>();
+            public readonly Dictionary<int, DateTime> boxOpenAt = new Dictionary<int, DateTime>();
         }
 
         public sealed class Clan
@@ -185,6 +186,11 @@ namespace GameServer
             foreach (var pair in f)
                 if (!notSaved.Contains(pair.Key)) m.saved[pair.Key] = pair.Value;
 
+            if (f.ContainsKey("needSecond") && path == "stage/save.php")
+                m.boxOpenAt[Int(f, "boxIndex")] = DateTime.UtcNow.AddSeconds(Int(f, "needSecond"));
+            if (path == "box/open.php")
+                m.boxOpenAt.Remove(Int(f, "boxIndex"));
+
             Dictionary<string, object> a = Goods(m);
             switch (path)
             {
@@ -197,6 +203,7 @@ namespace GameServer
                     a["daily_reward_index"] = m.joinCount - 1;
                     a["saved"] = m.saved;
                     a["clan_id"] = m.clanId;
+                    a["box_remain_seconds"] = m.boxOpenAt.ToDictionary(x => x.Key.ToString(), x => Math.Max(0, (int)(x.Value - DateTime.UtcNow).TotalSeconds));
                     a["quest_levels"] = m.questLevels;
                     return a;
                 case "user/daily_reward.php":
