@@ -240,7 +240,7 @@ namespace GameServer
                         Member other = MemberByNo(Int(f, "mb_no"));
                         if (other == null) return Error("No such member.");
                         Clan clan = ClanById(other.clanId);
-                        return new Dictionary<string, object> { ["resultCode"] = 200, ["mb_no"] = other.mbNo, ["nickname"] = other.nickname, ["level"] = other.level, ["clan_name"] = clan?.name ?? "" };
+                        return new Dictionary<string, object> { ["resultCode"] = 200, ["nickname"] = other.nickname, ["level"] = other.level, ["clan_name"] = clan?.name ?? "" };
                     }
                 case "coupon/use.php":
                     return Error("Unknown coupon.");
