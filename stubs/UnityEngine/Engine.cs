@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
-        public void Invoke(string methodName, float time) { StartCoroutine(Engine.Later(this, methodName, time)); }
     }
 
     public class YieldInstruction { }
@@ -88,12 +87,6 @@ namespace UnityEngine
         internal static int frame;
         internal static string pendingScene;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
-
-        internal static IEnumerator Later(MonoBehaviour mb, string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Send(mb, method);
-        }
 
         static MethodInfo Find(Type type, string name)
         {

@@ -123,7 +123,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }
     }
@@ -139,7 +138,7 @@ namespace UnityEngine
         public static void Quit() { isQuitting = true; }
     }
 
-    public static class Screen { public static int width = 720; public static int height = 1280; }
+    public static class Screen { public static int width = 720; }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
@@ -156,7 +155,6 @@ namespace UnityEngine
     }
 
     public class Collider2D : Behaviour { }
-    public class BoxCollider2D : Collider2D { }
 
     public class Rigidbody2D : Component
     {
@@ -188,5 +186,5 @@ namespace UnityEngine
     public static class AudioListener { public static float volume = 1f; }
 
     public class Canvas : Behaviour { public Camera worldCamera; }
-    public class CanvasGroup : Component { public float alpha = 1f; public bool interactable = true; public bool blocksRaycasts = true; }
+    public class CanvasGroup : Component { public float alpha = 1f; }
 }

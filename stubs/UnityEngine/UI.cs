@@ -13,18 +13,10 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg); }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -43,7 +35,7 @@ namespace UnityEngine.UI
         public bool raycastTarget = true;
     }
 
-    public class Text : Graphic { public string text = ""; public int fontSize = 14; }
+    public class Text : Graphic { public string text = ""; }
 
     public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
 
@@ -57,13 +49,11 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
         string text_ = "";
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public string text { get => text_; set { text_ = value ?? ""; onValueChanged.Invoke(text_); } }
+        public string text { get => text_; set => text_ = value ?? ""; }
     }
 
-    public class Slider : Selectable { public float value; public float minValue; public float maxValue = 1f; }
+    public class Slider : Selectable { public float value; }
 
     public class ScrollRect : Behaviour { public Vector2 normalizedPosition; }
 }
