@@ -16,8 +16,10 @@ public class GenNumber : MonoBehaviour
             return;
         numberText.text = LocalizeManager.GetNumText(damage);
         numberText.color = isCri ? Color.cyan : Color.white;
+        if (!delete)
+            return;
         GenFragment[] fragments = FindObjectsOfType<GenFragment>();
-        if (delete && fragments.Length > 0)
+        if (fragments.Length > 0)
         {
             fragments[0].transform.position = transform.position;
             fragments[0].gen();
