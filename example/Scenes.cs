@@ -29,7 +29,7 @@ public static class Scenes
         GameObject go = gm.gameObject;
         Host.Add<NetworkingManager>(go, n => { n.errorAlert.SetActive(false); n.loadingAlert.SetActive(false); });
         Host.Add<LocalizeManager>(go);
-        Host.Add<ResourceManager>(go);
+        Host.Add<ResourceManager>(go, r => r.bulletPrefabs = new IronBulletBase[] { BulletPrefab(go.transform) });
         Host.Add<QuestDataManager>(go);
         Host.Add<RuneEffectManager>(go);
         Host.Add<PlayTypeQuestDataManager>(go);
@@ -47,7 +47,18 @@ public static class Scenes
     /// <summary>A play scene: camera, character, block pools and the play manager with its clear and fail screens.</summary>
     public static T Play<T>() where T : IngameManagerBase
     {
-        MainManager main = Host.Create<MainManager>("Main", null, m => m.mainCamera.gameObject.SetActive(true));
+        MainManager main = Host.Create<MainManager>("Main", null, m =>
+        {
+            m.mainCamera.gameObject.SetActive(true);
+            foreach (Animator part in m.posionCloudPrefab.Clouds)
+            {
+                part.gameObject.SetActive(false);
+                part.gameObject.AddComponent<Collider2D>();
+                part.gameObject.AddComponent<AttackMulti>();
+                part.gameObject.AddComponent<CloudUnit>();
+            }
+        });
+        new GameObject("wall") { tag = "wall" }.AddComponent<Collider2D>();
         main.gameObject.AddComponent<GenFragment>();
         ObjectPoolManager pools = Host.Create<ObjectPoolManager>("Pools", null, p =>
         {
@@ -66,20 +77,30 @@ public static class Scenes
                 screen.gameObject.AddComponent<Animator>();
                 screen.gameObject.AddComponent<Canvas>().enabled = false;
             }
+            foreach (GameObject panel in new[] { manager.clearCanvas.storyReward, manager.clearCanvas.challengeBoxReward, manager.clearCanvas.challengeNoneReward })
+                panel.SetActive(false);
             manager.gameObject.AddComponent<Animator>();
+            foreach (Boss boss in manager.GetComponentsInChildren<Boss>(true))
+                Breakable(boss);
         });
     }
 
-    /// <summary>A block as its prefab holds it: the block, its damage handling, mark, number and three hit sounds.</summary>
-    public static Block BlockPrefab(Transform parent)
+    /// <summary>A block as its prefab holds it, tagged "box" for the black hole.</summary>
+    static Block BlockPrefab(Transform parent)
     {
-        var go = new GameObject("block");
+        var go = new GameObject("block") { tag = "box" };
         go.SetActive(false);
         go.transform.SetParent(parent);
+        return Breakable(go.AddComponent<Block>());
+    }
+
+    /// <summary>Makes a block or boss a prefab holding its damage handling, mark, number and three hit sounds.</summary>
+    static T Breakable<T>(T target) where T : Component
+    {
+        GameObject go = Host.Prefab(target).gameObject;
         go.AddComponent<Animator>();
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<Collider2D>();
-        Block block = go.AddComponent<Block>();
         new GameObject("mark").AddComponent<Deathmark>().transform.SetParent(go.transform);
         GenNumber number = new GameObject("number").AddComponent<GenNumber>();
         number.transform.SetParent(go.transform);
@@ -88,7 +109,18 @@ public static class Scenes
         for (int i = 0; i < 3; i++)
             new GameObject("hit" + i).AddComponent<AudioSource>().transform.SetParent(go.transform);
         go.AddComponent<Damaged>();
-        return Host.Prefab(block);
+        return target;
+    }
+
+    /// <summary>The toxic bullet as its prefab holds it, kept with the first scene's managers.</summary>
+    static IronBulletBase BulletPrefab(Transform parent)
+    {
+        var go = new GameObject("bullet");
+        go.SetActive(false);
+        go.transform.SetParent(parent);
+        foreach (Type type in new[] { typeof(Collider2D), typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer), typeof(AttackMulti) })
+            go.AddComponent(type);
+        return Host.Prefab(go.AddComponent<ToxicBullet>());
     }
 
     /// <summary>An attack object of a skill, as a skill would make it.</summary>

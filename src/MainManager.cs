@@ -22,6 +22,11 @@ public class MainManager : MonoBehaviour
         instance = this;
     }
 
+    void Start()
+    {
+        UpdateGlove();
+    }
+
     public bool IsShakeCamera()
     {
         return PlayerPrefs.GetInt(ShakeKey, 1) == 1;

@@ -84,28 +84,30 @@ public class PlayTests
     }
 
     [Fact]
-    public void TheBossFallingBelowZeroClearsTheChallengeWithABox()
+    public void HitsOnTheBossLowerTheScoreAndPastItsHitPointsClearTheChallengeWithABox()
     {
         TestGame.Start();
         DataChallenge.CurrentLevel = 1;
         GameManager.Instance.StartChallenge();
         Assert.True(Host.RunUntil(() => MainChallengeManager.Instance != null && MainChallengeManager.Instance.ingameState == IngameState.Play, 5f));
         MainChallengeManager play = MainChallengeManager.Instance;
-        Boss boss = Object.FindObjectsOfType<Boss>().Single(b => b.name.EndsWith("(Clone)"));
+        Boss boss = Object.FindObjectsOfType<Boss>().Single();
         Host.Run(1f);
         Assert.InRange(play.boxCount, 5, 20);
         Assert.Equal(" " + play.boxCount + " / 21", play.GetComponentsInChildren<Text>(true).First(t => t.name == "counttext").text);
         Assert.Equal("1,000", play.scoretext.text);
 
-        boss.OnDamaged(new BigInteger(400));
+        Host.Trigger(boss.gameObject, Scenes.MakeAttack("punch", 400).gameObject);
+        Assert.Equal("600", play.scoretext.text);
         Assert.Equal(0.6f, play.hpFillImage.fillAmount, 3);
-        boss.OnDamaged(new BigInteger(601));
+        Host.Trigger(boss.gameObject, Scenes.MakeAttack("punch", 601).gameObject);
         Host.Run(1f);
 
         Assert.Equal(IngameState.End, play.ingameState);
         Assert.False(DataObtainBox.GetAt(0).isEmpty);
         Assert.Equal(1, DataChallenge.BestLevel);
         Assert.True(play.clearCanvas.challengeBoxReward.activeSelf);
+        Assert.False(play.clearCanvas.challengeNoneReward.activeSelf);
     }
 
     [Fact]
@@ -167,37 +169,31 @@ public class SkillObjectTests
     }
 
     [Fact]
-    public void BulletsComeTwentyAtATimeExplodeAtAWallAndStartThePoisonCloud()
+    public void BulletsComeTwentyAtATimeExplodeAtTheWallAndTheirPoisonCloudHitsBlocks()
     {
-        TestGame.Start();
-        GameManager.Instance.StartStory();
-        Host.RunUntil(() => MainManager.Instance != null, 2f);
-        GameObject cloud = Inactive("cloud");
-        for (int i = 0; i < 4; i++)
-        {
-            GameObject part = Inactive("part" + i);
-            part.AddComponent<Animator>();
-            part.transform.SetParent(cloud.transform);
-        }
-        MainManager.Instance.posionCloudPrefab = Host.Prefab(cloud.AddComponent<PosionCloud>());
-
-        GameObject bullet = Inactive("bullet");
-        foreach (var type in new[] { typeof(Collider2D), typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer), typeof(AttackMulti) })
-            bullet.AddComponent(type);
-        ResourceManager.Instance.bulletPrefabs = new IronBulletBase[] { Host.Prefab(bullet.AddComponent<ToxicBullet>()) };
-
+        TimeattackManager play = PlayTestsAccess.StartStage(0);
         IronBulletBase shot = IronBulletBase.PopBullet(0);
         Assert.Equal(20, Object.FindObjectsOfType<ToxicBullet>().Length + 19);
         shot.InitBulletAndShoot(Vector3.zero, 1f, 3f, 2f);
         Assert.Equal(3f, shot.GetComponent<Rigidbody2D>().velocity.x);
 
-        var wall = new GameObject("wall") { tag = "wall" };
+        GameObject wall = Object.FindObjectsOfType<Collider2D>().Single(c => c.CompareTag("wall")).gameObject;
         Host.Trigger(shot.gameObject, wall);
         Assert.Equal("Explosion0", shot.GetComponent<Animator>().playedState);
         PosionCloud poison = Object.FindObjectsOfType<PosionCloud>().Single();
         Host.Run(1f);
         Assert.True(poison.Clouds[0].gameObject.activeSelf);
         Assert.Equal("Cloud", poison.Clouds[0].playedState);
+        Block block = Object.FindObjectsOfType<Block>().First();
+        Host.Trigger(block.gameObject, poison.Clouds[0].gameObject);
+        Assert.False(block.gameObject.activeSelf);
+        Assert.Equal(2, play.boxCount);
+        Assert.True(Host.RunUntil(() =>
+        {
+            foreach (Animator part in poison.Clouds)
+                part.gameObject.SendMessage("SetFalse");
+            return poison == null;
+        }, 20f), "the cloud never ended");
 
         shot.gameObject.SendMessage("DestroyBullet");
         Assert.False(shot.gameObject.activeSelf);
