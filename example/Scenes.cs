@@ -41,6 +41,7 @@ public static class Scenes
         Host.Add<GooglePlayManager>(go);
         Host.OnScene("Story", () => Play<TimeattackManager>());
         Host.OnScene("Challenge", () => Play<MainChallengeManager>());
+        Host.OnScene("MigrationLoad", () => First());
         return gm;
     }
 

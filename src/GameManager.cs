@@ -16,7 +16,6 @@ public class GameManager : MonoBehaviour
     private static GameManager instance;
     public static GameManager Instance { get { return instance; } }
 
-    private const string TokenKey = "TOKEN";
     private const string SoundKey = "SOUND_ON";
     private const string VibrateKey = "VIBRATE_ON";
     /// <summary>Experience one level needs to reach the next is this times the level.</summary>
@@ -115,13 +114,7 @@ public class GameManager : MonoBehaviour
 
     private IEnumerator Login()
     {
-        Token = PlayerPrefs.GetString(TokenKey, string.Empty);
-        if (Token.Equals(string.Empty))
-        {
-            Token = Guid.NewGuid().ToString("N");
-            PlayerPrefs.SetString(TokenKey, Token);
-            PlayerPrefs.Save();
-        }
+        Token = SystemInfo.deviceUniqueIdentifier;
 
         NETForm form = new NETForm();
         form.AddFieldWithChecksum("TOKEN", Token);

@@ -72,30 +72,35 @@ public class SettingTests
     }
 
     [Fact]
-    public void TheWipeNeedsTheCodeShown()
+    public void TheWipeNeedsTheCodeShownAndTheDeviceStaysTheSameMember()
     {
-        SettingManager settings = Screen();
+        string token = System.Guid.NewGuid().ToString("N");
+        SettingManager settings = Screen(token);
+        int number = GameManager.Instance.MemberNo;
         Application.isQuitting = false;
         settings.OnClick(7);
         Text left = Field<Text>(settings, "leftText"), right = Field<Text>(settings, "rightText");
         Assert.InRange(int.Parse(left.text), 10000, 99999);
+        settings.OnClick(0);
         right.text = "00000";
         settings.DataInitializeOkBtn();
         Assert.False(Application.isQuitting);
         Assert.False(Field<GameObject>(settings, "alertObj").activeSelf);
-        Assert.NotEqual("", PlayerPrefs.GetString("TOKEN"));
+        Assert.Equal(0, PlayerPrefs.GetInt("SOUND_ON", 1));
 
         settings.OnClick(7);
         right.text = left.text;
         settings.DataInitializeOkBtn();
         Assert.True(Application.isQuitting);
-        Assert.Equal("", PlayerPrefs.GetString("TOKEN"));
+        Assert.Equal(1, PlayerPrefs.GetInt("SOUND_ON", 1));
+        Assert.Equal(number, TestGame.Start(token).MemberNo);
     }
 
     [Fact]
-    public void AnAccountMovesWithItsNumberAndPassword()
+    public void AnAccountMovesWithItsNumberAndPasswordAndTheDeviceLogsInAsIt()
     {
         string oldToken = System.Guid.NewGuid().ToString("N");
+        TestGame.Server.Give(oldToken, coin: 777, cash: 8);
         SettingManager settings = Screen(oldToken);
         int number = GameManager.Instance.MemberNo;
         settings.ReceivePasswordBtn();
@@ -122,10 +127,11 @@ public class SettingTests
         settings.input_load_id.text = number.ToString();
         settings.input_load_pw.text = password;
         settings.LoadBtn();
-        Host.Run(0.5f);
-        Assert.Equal("MigrationLoad", Host.ActiveScene);
-        Assert.Equal("", PlayerPrefs.GetString("TOKEN"));
-        Assert.Equal(number, TestGame.Server.MemberOf(newToken).mbNo);
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "MigrationLoad", 5f));
+        Assert.True(Host.RunUntil(() => Host.ActiveScene == "NewMenu", 5f));
+        Assert.Equal(number, GameManager.Instance.MemberNo);
+        Assert.Equal(777, GameManager.Instance.Coin);
+        Assert.Equal(8, GameManager.Instance.Cash);
     }
 
     [Fact]

@@ -24,11 +24,8 @@ public static class TestGame
         RuneManager.dataRuneList.Clear();
         RuneManager.dataObtainRuneList.Clear();
         DataRune.indexCount = 0;
-        if (token != null)
-        {
-            PlayerPrefs.SetString("TOKEN", token);
-            account?.Invoke(server);
-        }
+        Host.Device(token ?? Guid.NewGuid().ToString("N"));
+        account?.Invoke(server);
         GameManager gm = Scenes.First();
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "NewMenu", 10f), "the menu never loaded");
         return gm;

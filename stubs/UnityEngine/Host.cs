@@ -155,5 +155,8 @@ namespace UnityEngine
 
         public static string ActiveScene => SceneManager.GetActiveScene().name;
         public static void Seed(int seed) { Random.InitState(seed); }
+
+        /// <summary>The device the game runs on, for several players in one run.</summary>
+        public static void Device(string id) { SystemInfo.deviceUniqueIdentifier = id; }
     }
 }

@@ -140,6 +140,9 @@ namespace UnityEngine
 
     public static class Screen { public static int width = 720; }
 
+    /// <summary>One id per device; the host picks the device.</summary>
+    public static class SystemInfo { public static string deviceUniqueIdentifier { get; internal set; } = Guid.NewGuid().ToString("N"); }
+
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
