@@ -9,7 +9,8 @@ public class DataChallenge
 {
     public static int CurrentLevel = 1;
     public static int BestLevel = 0;
-    public static int BuyBoxLevel = 0;
+    /// <summary>The shop's boxes are made at the best level cleared, as DataObtainBox makes them.</summary>
+    public static int BuyBoxLevel { get { return BestLevel; } }
 
     private readonly int type;
     private readonly BigInteger bossHp;

@@ -137,12 +137,26 @@ public class GameManager : MonoBehaviour
         Cash = Convert.ToInt32(dic["REMAIN_CASH"]);
         TrollToken = Convert.ToInt32(dic["REMAIN_MASKTOKEN"]);
         Exp = new BigInteger(dic["REMAIN_EXP"].ToString());
+        StoryRank = Convert.ToInt32(dic["story_rank"]);
+        ChallengeRank = Convert.ToInt32(dic["challenge_rank"]);
+        DeckManager.maxDeckIndex = Convert.ToInt32(dic["max_deck_index"]);
 
         DailyRewardUserData daily = JsonUtility.FromJson<DailyRewardUserData>(www.text);
         DataDailyCheck.SetCurrentJoinCountWithState(daily.daily_reward_index, daily.can_daily_reward);
 
+        // Each bought package's boost counts down from its purchase; the SLOT6 package keeps the sixth slot open.
+        Dictionary<string, object> packages = dic["package_elapsed_seconds"] as Dictionary<string, object>;
+        bool boughtSlot6 = false;
+        for (int i = 0; i < DataPackage.Count; i++)
+        {
+            DataPackage package = DataPackage.GetAt(i);
+            if (!packages.ContainsKey(package.startAtId.ToString())) continue;
+            DataPackage.SetRemainPackageSeconds(package.startAtId, package.seconds - Convert.ToInt32(packages[package.startAtId.ToString()]));
+            boughtSlot6 |= package.booster == DataPackage.Booster.SLOT6;
+        }
+
         Dictionary<string, object> saved = dic["saved"] as Dictionary<string, object>;
-        LoadMemberData(key => saved.ContainsKey(key) ? saved[key].ToString() : string.Empty);
+        LoadMemberData(key => saved.ContainsKey(key) ? saved[key].ToString() : string.Empty, boughtSlot6);
 
         Dictionary<string, object> boxSeconds = dic["box_remain_seconds"] as Dictionary<string, object>;
         foreach (KeyValuePair<string, object> slot in boxSeconds)
@@ -163,8 +177,16 @@ public class GameManager : MonoBehaviour
     /// Restores what the server kept of this member; a new player gets every table's empty state.
     /// The skill unlock level comes before the used skills, and the sixth box slot before the boxes.
     /// </summary>
-    private void LoadMemberData(Func<string, string> saved)
+    private void LoadMemberData(Func<string, string> saved, bool boughtSlot6)
     {
+        RemainPoint = SavedInt(saved("REMAIN_POINT"));
+        ban_code = SavedInt(saved("ban_code"));
+        DeckManager.deckIndex = SavedInt(saved("deckIndex"));
+        DataPoint.AttackSpeedLevel = SavedInt(saved("ATTACK_SPEED_LEVEL"));
+        DataPoint.DamageLevel = SavedInt(saved("DAMAGE_LEVEL"));
+        DataPoint.CriRateLevel = SavedInt(saved("CRITICAL_RATE_LEVEL"));
+        DataPoint.CriDamageLevel = SavedInt(saved("CRITICAL_DAMAGE_LEVEL"));
+        DataPoint.CoinPlusLevel = SavedInt(saved("COIN_PLUS_LEVEL"));
         DataSkill.LoadLevel(saved("SKILL_DATA"));
         DataSkill.LoadReinForceSkillData(saved("SKILL_RATING_DATA"));
         DataSkill.UnlockLevel = saved("SKILL_UNLOCK_LEVEL").Equals(string.Empty) ? 1 : SavedInt(saved("SKILL_UNLOCK_LEVEL"));
@@ -176,7 +198,7 @@ public class GameManager : MonoBehaviour
         DataMap.CurrentMap.CurrentStageIndex = SavedInt(saved("CURRENT_STAGE_INDEX"));
         DataChallenge.BestLevel = SavedInt(saved("CHALLENGE_BEST_LEVEL"));
 
-        DataObtainBox.SetLocked6Slot(true);
+        DataObtainBox.SetLocked6Slot(!boughtSlot6);
         DataObtainBox.LoadMember(saved("OBTAIN_BOX"));
         DataObtainGlove.Load(saved("OBTAIN_GLOVE"), UsedIndexes(saved, "OBTAIN_GLOVE_USE_INDEX"));
         DataObtainMask.Load(saved("OBTAIN_MASK"), UsedIndexes(saved, "OBTAIN_MASK_USE_INDEX"));

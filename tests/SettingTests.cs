@@ -156,6 +156,41 @@ public class SettingTests
     }
 
     [Fact]
+    public void AKnownCouponIsTakenOncePerMember()
+    {
+        TestGame.Start();
+        TestGame.Server.coupons.Add("WELCOME001");
+        GameManager.Instance.CouponSubmit("WELCOME001");
+        Host.Run(0.5f);
+        Assert.Equal("Coupon used.", GameManager.Instance.alertText.text);
+        GameManager.Instance.CouponSubmit("WELCOME001");
+        Host.Run(0.5f);
+        Assert.Equal("Coupon already used.", GameManager.Instance.alertText.text);
+    }
+
+    [Fact]
+    public void TheHotTimeRewardAddsItsDiaOnce()
+    {
+        string token = System.Guid.NewGuid().ToString("N");
+        TestGame.Start(token);
+        TestGame.Server.hotRewardCash = 30;
+        try
+        {
+            TestGame.Network.CheckHotTime();
+            Host.Run(0.5f);
+            TestGame.Network.CheckHotTime();
+            Host.Run(0.5f);
+        }
+        finally
+        {
+            TestGame.Server.hotRewardCash = 0;
+        }
+        Assert.Equal(30, GameManager.Instance.Cash);
+        Assert.Equal("Hot time! 30 dia", GameManager.Instance.alertText.text);
+        Assert.Equal(30, TestGame.Server.MemberOf(token).cash);
+    }
+
+    [Fact]
     public void DigitSpritesComeFromTheChosenSetAndTheBackgroundFromTheMap()
     {
         TestGame.Start();

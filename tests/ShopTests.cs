@@ -169,7 +169,7 @@ public class ShopTests
     public void TheCarouselSelectsTheTappedItemAndTheBadgesCountDown()
     {
         TestGame.Start();
-        DataChallenge.BuyBoxLevel = 4;
+        DataChallenge.BestLevel = 4;
         SwiperManagerBase shop = Host.Create<SwiperManagerBase>("Shop", null, s =>
         {
             for (int i = 0; i < 3; i++)

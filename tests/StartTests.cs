@@ -1,6 +1,7 @@
 using System.Linq;
 using ScottGarland;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 public class StartTests
@@ -69,6 +70,56 @@ public class StartTests
         {
             Const.URL_BASE = saved;
         }
+    }
+
+    [Fact]
+    public void ARestartBringsBackTheBoostTheSixthSlotPointsDeckRankAndBanCode()
+    {
+        string token = System.Guid.NewGuid().ToString("N");
+        GameManager gm = TestGame.Start(token, s => s.Give(token, cash: 100));
+        foreach (int package in new[] { 7, 4 })
+        {
+            Store.PayNextForTest();
+            IAPManager.Instance.Buy(package);
+            Host.Run(0.5f);
+        }
+        gm.RemainPoint = 3;
+        DataPoint.DamageLevel = 2;
+        TestGame.Network.StartSavePointData(0);
+        TestGame.Network.DeckBuy(0, 50);
+        DeckManager.deckIndex = 1;
+        TestGame.Network.DeckSave();
+        TestGame.Network.UserBanCodeUp();
+        DataChallenge.BestLevel = 1000;
+        TestGame.Network.StartSaveStageClear(-1, 0, 0, 0, BigInteger.zero);
+        Host.Run(1f);
+        Assert.Equal(1, DeckManager.maxDeckIndex);
+        Assert.Equal(1, gm.ChallengeRank);
+
+        DataPackage.SetRemainPackageSeconds(4, 0);
+        DataPoint.DamageLevel = DeckManager.deckIndex = DeckManager.maxDeckIndex = 0;
+        gm = TestGame.Start(token);
+        Assert.True(DataPackage.isOnCoinBoost);
+        Assert.Equal(6, DataObtainBox.CountOfBoxSlot);
+        Assert.Equal(3, gm.RemainPoint);
+        Assert.Equal(2, DataPoint.DamageLevel);
+        Assert.Equal(1, DeckManager.deckIndex);
+        Assert.Equal(1, DeckManager.maxDeckIndex);
+        Assert.Equal(1, gm.ChallengeRank);
+        Assert.Equal(1, gm.ban_code);
+    }
+
+    [Fact]
+    public void ASpendPastTheServersDiaIsRefusedWithTheNetworkError()
+    {
+        string token = System.Guid.NewGuid().ToString("N");
+        TestGame.Start(token, s => s.Give(token, cash: 30));
+        TestGame.Server.Give(token, cash: -30);
+        TestGame.Network.DeckBuy(0, 30);
+        Host.Run(0.5f);
+        Assert.True(TestGame.Network.errorAlert.activeSelf);
+        Assert.Equal(0, TestGame.Server.MemberOf(token).cash);
+        Assert.Equal(0, TestGame.Server.MemberOf(token).maxDeckIndex);
     }
 
     [Fact]

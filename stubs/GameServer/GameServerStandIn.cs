@@ -1,7 +1,8 @@
 // Stands in for the game's server, which is not rebuilt: it listens on 127.0.0.1 and answers each path the
 // client posts to with resultCode 200 and the keys the client reads, computed from the posted fields and a
-// small in-memory state (members and their goods, migration passwords, clans). It checks no checksum and
-// keeps no game rules; an unknown path gets 404.
+// small in-memory state (members and their goods, packages, decks and ranks, migration passwords, coupons, the
+// hot-time reward, clans). It refuses a spend past the member's goods, checks no checksum and keeps no game
+// rules; an unknown path gets 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +32,10 @@ namespace GameServer
             public string password;
             public int clanId = -1;
             public long clanDamage;
+            public int maxDeckIndex;
+            public bool hotRewardTaken;
+            public readonly HashSet<string> usedCoupons = new HashSet<string>();
+            public readonly Dictionary<int, DateTime> packageBoughtAt = new Dictionary<int, DateTime>();
             public readonly Dictionary<string, string> saved = new Dictionary<string, string>();
             public readonly Dictionary<int, int> questLevels = new Dictionary<int, int>();
             public readonly Dictionary<int, DateTime> boxOpenAt = new Dictionary<int, DateTime>();
@@ -61,6 +66,10 @@ namespace GameServer
 
         /// <summary>For a test: the next quest claim is answered with this level, as a server with other records would.</summary>
         public void AnswerNextQuestLevel(int level) { questLevelAnswer = level; }
+        /// <summary>For the host: the dia a hot-time check gives each member once, and the coupon codes the server knows.</summary>
+        public int hotRewardCash;
+        public readonly HashSet<string> coupons = new HashSet<string>();
+
         public readonly List<(string path, Dictionary<string, string> fields)> requests = new List<(string, Dictionary<string, string>)>();
 
         public string Url { get; }
@@ -152,7 +161,7 @@ namespace GameServer
         /// <summary>Clan spending the clan's own dia pays, not the member.</summary>
         static readonly HashSet<string> clanSpending = new HashSet<string> { "clan/buy.rune.php", "clan/mark.change.php", "clan/expand.php" };
 
-        static readonly HashSet<string> notSaved = new HashSet<string> { "TOKEN", "CHECKSUM", "needCoin", "needCash", "needToken", "rewardCoin", "rewardCash", "rewardToken", "rewardExp", "level", "REMAIN_POINT", "message", "name", "mb_no", "password" };
+        static readonly HashSet<string> notSaved = new HashSet<string> { "TOKEN", "CHECKSUM", "needCoin", "needCash", "needToken", "rewardCoin", "rewardCash", "rewardToken", "rewardExp", "level", "message", "name", "mb_no", "password" };
 
         Dictionary<string, object> Goods(Member m, int code = 200)
         {
@@ -163,7 +172,17 @@ namespace GameServer
                 ["REMAIN_CASH"] = m.cash,
                 ["REMAIN_MASKTOKEN"] = m.maskToken,
                 ["REMAIN_EXP"] = m.exp.ToString(),
+                ["story_rank"] = Rank(m, "STORY_SCORE"),
+                ["challenge_rank"] = Rank(m, "CHALLENGE_BEST_LEVEL"),
+                ["max_deck_index"] = m.maxDeckIndex,
             };
+        }
+
+        /// <summary>The member's place among all members by a saved number: 1 for the most.</summary>
+        int Rank(Member m, string key)
+        {
+            Func<Member, long> value = x => x.saved.TryGetValue(key, out string v) && long.TryParse(v, out long l) ? l : 0;
+            return byToken.Values.Distinct().Count(x => value(x) > value(m)) + 1;
         }
 
         static Dictionary<string, object> Error(string message)
@@ -178,6 +197,8 @@ namespace GameServer
 
             Member m = MemberOf(f.TryGetValue("TOKEN", out string token) ? token : "");
             bool clanPays = clanSpending.Contains(path);
+            int refused = m.coin < Long(f, "needCoin") ? 450 : !clanPays && m.cash < Int(f, "needCash") ? 451 : m.maskToken < Int(f, "needToken") ? 452 : 0;
+            if (refused != 0) return new Dictionary<string, object> { ["resultCode"] = refused };
             m.coin += Long(f, "rewardCoin") - Long(f, "needCoin");
             m.cash += Int(f, "rewardCash") - (clanPays ? 0 : Int(f, "needCash"));
             m.maskToken += Int(f, "rewardToken") - Int(f, "needToken");
@@ -190,6 +211,10 @@ namespace GameServer
                 m.boxOpenAt[Int(f, "boxIndex")] = DateTime.UtcNow.AddSeconds(Int(f, "needSecond"));
             if (path == "box/open.php")
                 m.boxOpenAt.Remove(Int(f, "boxIndex"));
+            if (f.TryGetValue("PACKAGE_START_AT_INDEX", out string startAt) && startAt != "-1")
+                m.packageBoughtAt[int.Parse(startAt)] = DateTime.UtcNow;
+            if (path == "deck/buy.php")
+                m.maxDeckIndex++;
 
             Dictionary<string, object> a = Goods(m);
             switch (path)
@@ -205,6 +230,7 @@ namespace GameServer
                     a["clan_id"] = m.clanId;
                     a["box_remain_seconds"] = m.boxOpenAt.ToDictionary(x => x.Key.ToString(), x => Math.Max(0, (int)(x.Value - DateTime.UtcNow).TotalSeconds));
                     a["quest_levels"] = m.questLevels;
+                    a["package_elapsed_seconds"] = m.packageBoughtAt.ToDictionary(x => x.Key.ToString(), x => (int)(DateTime.UtcNow - x.Value).TotalSeconds);
                     return a;
                 case "user/daily_reward.php":
                     m.canDailyReward = false;
@@ -218,8 +244,14 @@ namespace GameServer
                     a["REMAIN_SECONDS"] = 600;
                     return a;
                 case "event/check.hot.time.php":
-                    a["hotRewardCash"] = 0;
-                    return a;
+                    {
+                        int hot = m.hotRewardTaken ? 0 : hotRewardCash;
+                        m.hotRewardTaken |= hot != 0;
+                        m.cash += hot;
+                        a["REMAIN_CASH"] = m.cash;
+                        a["hotRewardCash"] = hot;
+                        return a;
+                    }
                 case "user/nickname.php":
                     m.nickname = f["nickname"];
                     return a;
@@ -243,7 +275,8 @@ namespace GameServer
                         return new Dictionary<string, object> { ["resultCode"] = 200, ["nickname"] = other.nickname, ["level"] = other.level, ["clan_name"] = clan?.name ?? "" };
                     }
                 case "coupon/use.php":
-                    return Error("Unknown coupon.");
+                    if (!coupons.Contains(f["coupon"])) return Error("Unknown coupon.");
+                    return m.usedCoupons.Add(f["coupon"]) ? a : Error("Coupon already used.");
                 case "user/ban.php": case "user/good.save.php": case "user/sns.share.count.php":
                 case "ad/show.boost.php": case "auto/save.php": case "billing/buy.inapp.php": case "box/open.php":
                 case "box/start.php": case "cape/save.php": case "glove/save.php": case "mask/save.php": case "pet/save.php":
