@@ -144,15 +144,16 @@ public class GameManager : MonoBehaviour
         DailyRewardUserData daily = JsonUtility.FromJson<DailyRewardUserData>(www.text);
         DataDailyCheck.SetCurrentJoinCountWithState(daily.daily_reward_index, daily.can_daily_reward);
 
-        // Each bought package's boost counts down from its purchase; the SLOT6 package keeps the sixth slot open.
+        // Each bought package's boost counts down from its purchase, the others are over; the SLOT6 package keeps the sixth slot open.
         Dictionary<string, object> packages = dic["package_elapsed_seconds"] as Dictionary<string, object>;
         bool boughtSlot6 = false;
         for (int i = 0; i < DataPackage.Count; i++)
         {
             DataPackage package = DataPackage.GetAt(i);
-            if (!packages.ContainsKey(package.startAtId.ToString())) continue;
-            DataPackage.SetRemainPackageSeconds(package.startAtId, package.seconds - Convert.ToInt32(packages[package.startAtId.ToString()]));
-            boughtSlot6 |= package.booster == DataPackage.Booster.SLOT6;
+            if (package.startAtId == -1) continue;
+            bool bought = packages.ContainsKey(package.startAtId.ToString());
+            DataPackage.SetRemainPackageSeconds(package.startAtId, bought ? package.seconds - Convert.ToInt32(packages[package.startAtId.ToString()]) : 0);
+            boughtSlot6 |= bought && package.booster == DataPackage.Booster.SLOT6;
         }
 
         Dictionary<string, object> saved = dic["saved"] as Dictionary<string, object>;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The menu's pages: selecting one shows it and sends it OnSelectPage; the page left gets OnUnselectPage.
+/// The menu's pages: selecting one shows it and sends it OnSelectPage; the page left gets OnUnselectPage and is hidden.
 /// </summary>
 public class PageManager : MonoBehaviour
 {
@@ -25,6 +25,7 @@ public class PageManager : MonoBehaviour
             if (current != null && current != pages[i])
             {
                 current.BroadcastMessage("OnUnselectPage", SendMessageOptions.DontRequireReceiver);
+                current.SetActive(false);
             }
             current = pages[i];
             current.SetActive(true);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Counts the plays of each kind ("story", "challenge") and keeps one play-count quest per level of
-/// the play-type quest.
+/// the play-type quest. The counts and where each level started counting are kept in PlayerPrefs.
 /// </summary>
 public class PlayTypeQuestDataManager : MonoBehaviour
 {
@@ -11,9 +11,10 @@ public class PlayTypeQuestDataManager : MonoBehaviour
     public static PlayTypeQuestDataManager Instance { get { return instance; } }
 
     public const int PlayQuestType = 2;
+    private const string PlayCountKey = "PLAY_COUNT_";
+    private const string StartCountKey = "PLAY_QUEST_START_";
 
     public List<PlayTypeQuest> playTypeQuestList = new List<PlayTypeQuest>();
-    private static readonly Dictionary<string, long> playCounts = new Dictionary<string, long>();
 
     void Awake()
     {
@@ -21,20 +22,29 @@ public class PlayTypeQuestDataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// One entry per level of the play-type quest; the current level's count starts now.
+    /// One entry per level of the play-type quest; the current level counts from where it started,
+    /// or from now when it never started on this device.
     /// </summary>
     public void Load()
     {
         playTypeQuestList = new List<PlayTypeQuest>();
         foreach (QuestData data in QuestDataManager.QuestDic[PlayQuestType])
             playTypeQuestList.Add(new PlayTypeQuest(data.detailNeedStr));
-        PlayCurrentIndexQuest();
+        int start = PlayerPrefs.GetInt(StartCountKey + CurrentLevel, -1);
+        if (start == -1)
+            PlayCurrentIndexQuest();
+        else
+            playTypeQuestList[CurrentLevel].startCount = start;
+    }
+
+    private int CurrentLevel
+    {
+        get { return Mathf.Clamp(QuestDataManager.Instance.LevelIndexByQuestTypeDic[PlayQuestType], 0, playTypeQuestList.Count - 1); }
     }
 
     public static long GetPlayCount(string detailNeedStr)
     {
-        long count;
-        return playCounts.TryGetValue(detailNeedStr, out count) ? count : 0;
+        return PlayerPrefs.GetInt(PlayCountKey + detailNeedStr, 0);
     }
 
     /// <summary>
@@ -42,7 +52,8 @@ public class PlayTypeQuestDataManager : MonoBehaviour
     /// </summary>
     public static void AddPlay(string detailNeedStr)
     {
-        playCounts[detailNeedStr] = GetPlayCount(detailNeedStr) + 1;
+        PlayerPrefs.SetInt(PlayCountKey + detailNeedStr, (int)GetPlayCount(detailNeedStr) + 1);
+        PlayerPrefs.Save();
     }
 
     /// <summary>
@@ -50,7 +61,9 @@ public class PlayTypeQuestDataManager : MonoBehaviour
     /// </summary>
     public void PlayCurrentIndexQuest()
     {
-        int level = Mathf.Clamp(QuestDataManager.Instance.LevelIndexByQuestTypeDic[PlayQuestType], 0, playTypeQuestList.Count - 1);
+        int level = CurrentLevel;
         playTypeQuestList[level].startCount = GetPlayCount(playTypeQuestList[level].detailNeedStr);
+        PlayerPrefs.SetInt(StartCountKey + level, (int)playTypeQuestList[level].startCount);
+        PlayerPrefs.Save();
     }
 }

@@ -45,7 +45,7 @@ public class ClanTests
     static int Requests(string path) { return TestGame.Server.requests.Count(r => r.path == path); }
 
     [Fact]
-    public void MyClanShowsItsMembersChatAndContributionsAndPollsWhileOpen()
+    public void MyClanShowsItsMembersChatAndContributionsAndPollsOnlyWhileOpen()
     {
         string owner = NewToken(), member = NewToken();
         Post(owner, "clan/found.php", "name", "Rockers", "message", "hello all", "min_level", "0");
@@ -68,11 +68,11 @@ public class ClanTests
         Assert.True(clan.btnSetting.activeSelf);
 
         int loads = Requests("clan/get.php");
-        Host.Run(5.5f);
-        Assert.Equal(loads + 1, Requests("clan/get.php"));
+        Assert.True(Host.RunUntil(() => Requests("clan/get.php") == loads + 1, 6f));
         PageManager.Instance.Select("Menu");
         Host.Run(11f);
         Assert.Equal(loads + 1, Requests("clan/get.php"));
+        Assert.False(clan.gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -113,7 +113,7 @@ public class ClanTests
         Host.Run(0.2f);
         clan.MinLevelPointerUp();
         clan.FoundByToken();
-        Assert.Equal("Not enough goods to mix.", GameManager.Instance.alertText.text);
+        Assert.Equal("Not enough mask tokens.", GameManager.Instance.alertText.text);
         clan.FoundByDia();
         Host.Run(1f);
 
@@ -181,6 +181,7 @@ public class ClanTests
         Assert.True(otherRow.btnFire.activeSelf);
         otherRow.OnClickFire();
         Assert.True(clan.fireCanvas.enabled);
+        Assert.Equal($"Fire {TestGame.Server.MemberOf(other).nickname} from the clan?", clan.fireHint.text);
         clan.Fire();
         Host.Run(1f);
         Assert.Equal(-1, ClanOf(other));

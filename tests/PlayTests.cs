@@ -6,8 +6,6 @@ using Xunit;
 
 public class PlayTests
 {
-    static TimeattackManager StartStage(int stage) { return PlayTestsAccess.StartStage(stage); }
-
     static void BreakAll()
     {
         Attack attack = Scenes.MakeAttack("punch", 100000);
@@ -48,7 +46,7 @@ public class PlayTests
     [Fact]
     public void BreakingEveryBlockClearsTheStageOnceAndSavesItsRewards()
     {
-        TimeattackManager play = StartStage(0);
+        TimeattackManager play = PlayTestsAccess.StartStage(0);
         Assert.Equal(3, play.boxCount);
         Assert.Equal("Forest 0", play.titleText.text);
         BreakAll();
@@ -72,7 +70,7 @@ public class PlayTests
     [Fact]
     public void TheTimerRunningOutFailsTheStageWithBeepsFromFiveSeconds()
     {
-        TimeattackManager play = StartStage(0);
+        TimeattackManager play = PlayTestsAccess.StartStage(0);
         Host.Run(20f);
         Assert.Equal(IngameState.Play, play.ingameState);
         Assert.Equal(0, GameManager.Instance.audioTimer.playCount);
@@ -113,7 +111,7 @@ public class PlayTests
     [Fact]
     public void AHitUsesTheMarkFactorAndABrokenBlockGoesBackToItsPool()
     {
-        TimeattackManager play = StartStage(2);
+        TimeattackManager play = PlayTestsAccess.StartStage(2);
         Block block = Object.FindObjectsOfType<Block>().First();
         DataSkill.GetById("deathmark").CurrentLevel = 0;
         block.GetComponentsInChildren<Deathmark>(true)[0].gameObject.SetActive(true);
@@ -131,7 +129,7 @@ public class PlayTests
     [Fact]
     public void TheSwitchesFlipAndKeepTheirChoice()
     {
-        TimeattackManager play = StartStage(0);
+        TimeattackManager play = PlayTestsAccess.StartStage(0);
         MainManager main = MainManager.Instance;
         DamageEffectOnOffBtn button = Host.Create<DamageEffectOnOffBtn>("numbers", null, b => { b.gameObject.AddComponent<Image>(); b.gameObject.AddComponent<Button>(); });
         Host.Step();
@@ -206,9 +204,7 @@ public class SkillObjectTests
     [Fact]
     public void ARiftHitWithTheRiftRuneMountedFollowsUpWithItsShare()
     {
-        TimeattackManager play = PlayTestsAccess.StartStage(2);
-        var rune = new DataObtainRune(RuneManager.dataRuneList[4], 0, 1f, 0, -1, -1);
-        RuneEffectManager.Instance.SettingMountingData(new System.Collections.Generic.List<DataObtainRune> { rune });
+        TimeattackManager play = PlayTestsAccess.StartStage(2, "4,0,1,0,-1,-1\n");
         Assert.Equal(1.1f, RuneEffectManager.Instance.GetRuneEff(0, "균열해체".GetHashCode()), 3);
 
         RiftAttack rift = Scenes.MakeAttack<RiftAttack>("rift", 100);
@@ -221,6 +217,27 @@ public class SkillObjectTests
         rift.MakeRuneEffect();
         RiftRuneAttack made = Object.FindObjectsOfType<RiftRuneAttack>().Single();
         Assert.Equal(new BigInteger(10), made.damage);
+    }
+
+    [Fact]
+    public void AMountedMarkRuneKeepsTheMarkOnItsSkillsHitAndAComboRuneRaisesAHitAfterABlackHole()
+    {
+        PlayTestsAccess.StartStage(2, "5,3,1,3,-1,-1\n8,0,1,2,-1,-1\n");
+        DataSkill.GetById("deathmark").CurrentLevel = 0;
+        Block[] blocks = Object.FindObjectsOfType<Block>();
+        GameObject mark = blocks[0].GetComponentsInChildren<Deathmark>(true)[0].gameObject;
+        mark.SetActive(true);
+        Host.Seed(1);
+        Host.Trigger(blocks[0].gameObject, Scenes.MakeAttack("hellhound", 10).gameObject);
+        Assert.True(mark.activeSelf);
+        Host.Trigger(blocks[0].gameObject, Scenes.MakeAttack("punch", 10).gameObject);
+        Assert.False(mark.activeSelf);
+
+        Host.Trigger(blocks[1].gameObject, Scenes.MakeAttack("블랙홀", 10).gameObject);
+        Host.Trigger(blocks[1].gameObject, Scenes.MakeAttack("laser", 100).gameObject);
+        Assert.Equal("110", blocks[1].GetComponentInChildren<GenNumber>().numberText.text);
+        Host.Trigger(blocks[2].gameObject, Scenes.MakeAttack("laser", 100).gameObject);
+        Assert.Equal("100", blocks[2].GetComponentInChildren<GenNumber>().numberText.text);
     }
 
     [Fact]
@@ -255,9 +272,11 @@ public class SkillObjectTests
 
 static class PlayTestsAccess
 {
-    public static TimeattackManager StartStage(int stage)
+    /// <summary>A story stage of the first map in play, for a player whose owned runes are the given save text.</summary>
+    public static TimeattackManager StartStage(int stage, string runes = null)
     {
-        TestGame.Start();
+        string token = System.Guid.NewGuid().ToString("N");
+        TestGame.Start(token, s => s.MemberOf(token).saved["obtain_rune_data"] = runes ?? "");
         DataMap.SetCurrentMap(0);
         DataMap.CurrentMap.CurrentStageIndex = stage;
         GameManager.Instance.StartStory();

@@ -5,9 +5,9 @@ using Xunit;
 
 public class QuestTests
 {
-    static QuestManager Menu()
+    static QuestManager Menu(string token = null, bool restart = false)
     {
-        TestGame.Start();
+        TestGame.Start(token, null, restart);
         UnityAdsController.showCount = 0;
         Host.Create<QuestAlertUpdater>("QuestPage");
         QuestManager quests = Host.Create<QuestManager>("Quests", null, q =>
@@ -96,15 +96,26 @@ public class QuestTests
         Assert.Equal("quest/complete.php", TestGame.Server.requests.Last().path);
     }
 
-    [Fact]
-    public void APlayCountQuestCountsPlaysSinceItsLevelStarted()
+    /// <summary>One play: the play scene loaded and run until play starts.</summary>
+    static void Play(System.Action start)
     {
-        QuestManager quests = Menu();
-        PlayTypeQuestDataManager.AddPlay("story");
+        IngameManagerBase before = IngameManagerBase.NowInstance;
+        start();
+        Assert.True(Host.RunUntil(() => IngameManagerBase.NowInstance != before && IngameManagerBase.NowInstance.ingameState == IngameState.Play, 5f));
+    }
+
+    [Fact]
+    public void APlayCountQuestCountsPlaysSinceItsLevelStartedAcrossARestart()
+    {
+        string token = System.Guid.NewGuid().ToString("N");
+        Menu(token);
+        Play(GameManager.Instance.StartStory);
         Assert.Equal(1, PlayTypeQuestDataManager.Instance.playTypeQuestList[0].GetQuestNumForNeedNum());
-        PlayTypeQuestDataManager.AddPlay("story");
-        PlayTypeQuestDataManager.AddPlay("challenge");
-        PlayTypeQuestDataManager.AddPlay("story");
+        Play(GameManager.Instance.StartStory);
+        Play(GameManager.Instance.StartChallenge);
+        Play(GameManager.Instance.StartStory);
+
+        QuestManager quests = Menu(token, restart: true);
         Assert.True(quests.GetQuestListByQuestType(2).IsCleared());
 
         quests.Go(2);

@@ -5,7 +5,7 @@ using Xunit;
 
 public class RuneTests
 {
-    // Catalogue: 0 대균열 (type 0), 1 전투태세1 (1), 2 전투태세2 (2), 3 완성된전투태세 (3), 4 균열해체 (0), 5 deathmark (3).
+    // Catalogue: 0 대균열 (type 0), 1 전투태세1 (1), 2 전투태세2 (2), 3 완성된전투태세 (3), 4 균열해체 (0), 5 hellhound (3), 6 poisoncloud (0), 7 meteor (1), 8 laser (2).
     static RuneManager Screen(string runes, int maskTokens = 0, int dia = 0)
     {
         string token = System.Guid.NewGuid().ToString("N");
@@ -56,7 +56,7 @@ public class RuneTests
         Assert.Equal("Rare", all[1].gradeText.text);
         Assert.True(all[0].used.activeSelf);
         Assert.Equal("Great Rift", m.moutingArray[0].nameText.text);
-        Assert.Equal("Rift damage +7.5%", m.totalInfoTextArray[0].text);
+        Assert.Equal("Rift combo damage +7.5%; no new marks", m.totalInfoTextArray[0].text);
 
         m.OnClickTab(2);
         Assert.Single(Shown(m));
@@ -71,7 +71,7 @@ public class RuneTests
         RuneManager m = Screen("3,2,1,-1,-1,-1\n");
         Host.Click(Shown(m)[0].gameObject);
         Assert.Equal("Perfect Stance", m.runeTitleText.text);
-        Assert.Equal("Cooldown -30.0%", m.runeDescText.text);
+        Assert.Equal("Cooldown rate +30.0% with Stance I and Stance II mounted", m.runeDescText.text);
         Assert.Equal("Mark", m.runeTypeText.text);
         Assert.Equal("Mount", m.runeMoutingBtn.GetComponentInChildren<Text>().text);
     }

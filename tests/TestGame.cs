@@ -16,11 +16,11 @@ public static class TestGame
 
     public static NetworkingManager Network => NetworkingManager.Instance;
 
-    /// <summary>A fresh process: the first scene's managers, run until the menu has loaded.</summary>
-    public static GameManager Start(string token = null, Action<GameServerStandIn> account = null)
+    /// <summary>A fresh process: the first scene's managers, run until the menu has loaded. A restart keeps the device's PlayerPrefs.</summary>
+    public static GameManager Start(string token = null, Action<GameServerStandIn> account = null, bool restart = false)
     {
         _ = Server;
-        Host.Reset();
+        Host.Reset(restart);
         RuneManager.dataRuneList.Clear();
         RuneManager.dataObtainRuneList.Clear();
         DataRune.indexCount = 0;

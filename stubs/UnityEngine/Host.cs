@@ -140,8 +140,9 @@ namespace UnityEngine
             return component;
         }
 
-        /// <summary>Forgets every object, pending destroy, coroutine and scene builder: a fresh process.</summary>
-        public static void Reset()
+        /// <summary>Forgets every object, pending destroy, coroutine and scene builder: a fresh process. PlayerPrefs,
+        /// kept only in memory here, stay when asked, as a device keeps them across a restart.</summary>
+        public static void Reset(bool keepPlayerPrefs = false)
         {
             foreach (GameObject go in Engine.all.ToArray()) Engine.DestroyNow(go);
             Engine.pendingDestroy.Clear();
@@ -150,7 +151,7 @@ namespace UnityEngine
             Engine.pendingScene = null;
             SceneManager.builders.Clear();
             SceneManager.active = "";
-            PlayerPrefs.DeleteAll();
+            if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
         }
 
         public static string ActiveScene => SceneManager.GetActiveScene().name;
