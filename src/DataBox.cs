@@ -21,7 +21,6 @@ public class DataBox
     private const int GradeStringId = 470;
     private static readonly string[] gradeColors = { "#9e9e9e", "#4caf50", "#2196f3", "#9c27b0", "#ff9800" };
 
-    public readonly int index;
     public readonly string name;
     public readonly int needTime;
     public readonly float rate;
@@ -41,7 +40,6 @@ public class DataBox
 
     private DataBox(string[] row, Sprite sprite)
     {
-        index = int.Parse(row[0]);
         name = row[1];
         needTime = int.Parse(row[2]);
         rate = float.Parse(row[3]);

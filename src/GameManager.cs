@@ -34,7 +34,6 @@ public class GameManager : MonoBehaviour
     public int TotalUserNum;
     public int ban_code;
     public long coinMaxValue = 1000000000000L;
-    public bool isStarted;
 
     public AudioSource audioBeep;
     public AudioSource audioCancel;
@@ -170,7 +169,6 @@ public class GameManager : MonoBehaviour
         QuestDataManager.Instance.LoadLevelIndexToDic(levels);
         PlayTypeQuestDataManager.Instance.Load();
 
-        isStarted = true;
         SceneManager.LoadScene("NewMenu");
     }
 

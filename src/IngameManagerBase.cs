@@ -12,7 +12,6 @@ public abstract class IngameManagerBase : MonoBehaviour
     public static IngameManagerBase NowInstance;
 
     public IngameState ingameState = IngameState.Init;
-    public IngameState IngameState { get { return ingameState; } }
 
     /// <summary>Seconds between Ready and the start of play.</summary>
     public float readySeconds = 1f;

@@ -3,7 +3,6 @@ public enum IngameState
     Init,
     Ready,
     Play,
-    Pause,
     Clear,
     Fail,
     End

@@ -15,17 +15,9 @@ public abstract class OwnedGear<TSelf> where TSelf : OwnedGear<TSelf>, new()
     public static int[] UseIndexArray = new int[] { -1, -1, -1 };
     private static List<TSelf> _list = new List<TSelf>();
 
-    public static int Count { get { return _list.Count; } }
-    public static TSelf Get(int index) { return _list[index]; }
-
     public static int UseIndexByDeckIndex(int deckIndex)
     {
         return UseIndexArray[deckIndex];
-    }
-
-    public static void Use(int index, int deckIndex)
-    {
-        UseIndexArray[deckIndex] = index;
     }
 
     /// <summary>

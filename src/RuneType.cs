@@ -1,11 +1,7 @@
 /// <summary>
-/// A rune's type is also its mounting slot, 0 to 4.
+/// A rune's type is also its mounting slot, 0 to 4; slot 0 holds the skill runes.
 /// </summary>
 public enum RuneType
 {
-    Skill,
-    Cooldown,
-    Stance,
-    Mark,
-    Fortune
+    Skill
 }

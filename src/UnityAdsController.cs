@@ -20,7 +20,7 @@ public class UnityAdsController : MonoBehaviour
     }
 
     /// <summary>
-    /// The cooldowns count down on real time.
+    /// The boost ad's cooldown counts down on real time.
     /// </summary>
     IEnumerator Start()
     {
@@ -30,8 +30,6 @@ public class UnityAdsController : MonoBehaviour
             yield return wait;
             if (remainSecondsBoost > 0)
                 remainSecondsBoost--;
-            if (remainSecondsRewardDia > 0)
-                remainSecondsRewardDia--;
         }
     }
 

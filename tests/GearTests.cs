@@ -42,7 +42,7 @@ public class GearTests
         DataObtainGlove.AddByGloveGrade(1, 0);
         DataObtainGlove.Use(0, 1);
         DataObtainMask mask = DataObtainMask.AddByGrade(4, 0);
-        DataObtainMask.Use(0, 0);
+        DataObtainMask.UseIndexArray[0] = 0;
         Assert.True(mask.isZMask);
         Assert.NotSame(mask.Data, mask.DataForZ);
         NetworkingManager.Instance.SaveObtainGloveAndBox(0, 0, 0, BigInteger.zero, 0, 0, 0);
@@ -56,7 +56,7 @@ public class GearTests
         Assert.Equal(masks, DataObtainMask.SaveData);
         Assert.Equal(0, DataObtainGlove.UseIndexByDeckIndex(1));
         Assert.Equal(-1, DataObtainGlove.UseIndexByDeckIndex(0));
-        Assert.Same(DataObtainMask.Get(0), DataObtainMask.UsedMask());
+        Assert.Equal(0, DataObtainMask.UseIndexByDeckIndex(0));
         Assert.Equal(mask.Data.skillname, DataObtainMask.UsedMask().Data.skillname);
     }
 }

@@ -66,7 +66,7 @@ public class BoxTests
         Host.Click(info.openButton.gameObject);
         Host.Run(0.5f);
 
-        Assert.Equal(1, DataObtainMask.Count + DataObtainGlove.Count + (DataObtainCape.SaveData.Length > 0 ? 1 : 0));
+        Assert.Equal(1, DataObtainGlove.Count + (DataObtainMask.SaveData + DataObtainCape.SaveData).Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Length);
         Assert.Equal(10 - 2 + 5, gm.Cash);
         Assert.True(DataObtainBox.GetAt(0).isEmpty);
         Assert.True(ObtainMaskManager.Instance.resultPanel.activeSelf);

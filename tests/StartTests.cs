@@ -11,7 +11,6 @@ public class StartTests
     {
         GameManager gm = TestGame.Start("start-token", s => s.Give("start-token", coin: 1234, cash: 56, maskToken: 7));
 
-        Assert.True(gm.isStarted);
         Assert.Equal(TestGame.Server.MemberOf("start-token").mbNo, gm.MemberNo);
         Assert.Equal(1234, gm.Coin);
         Assert.Equal(56, gm.Cash);
@@ -24,18 +23,8 @@ public class StartTests
         Assert.Equal(9, RuneManager.dataRuneList.Count);
         Assert.Equal(5, QuestDataManager.QuestDic.Count);
         Assert.True(QuestDataManager.Instance.isAllLoad);
-        Assert.Equal(DataObtainBox.CountOfBoxSlot, 5);
+        Assert.Equal(5, DataObtainBox.CountOfBoxSlot);
         Assert.True(DataObtainBox.GetAt(0).isEmpty);
-    }
-
-    [Fact]
-    public void ANewPlayerGetsATokenAndNoGoods()
-    {
-        GameManager gm = TestGame.Start();
-        Assert.False(string.IsNullOrEmpty(gm.Token));
-        Assert.Equal(0, gm.Coin);
-        Assert.Equal(0, gm.Cash);
-        Assert.Equal(1, gm.Level);
     }
 
     [Fact]

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace ScottGarland
 {
-    public class BigInteger : IComparable
+    public class BigInteger
     {
         readonly System.Numerics.BigInteger value;
 
@@ -13,7 +13,6 @@ namespace ScottGarland
         public static BigInteger nOne => new BigInteger(-1);
         public static BigInteger hundred => new BigInteger(100);
 
-        public BigInteger() { }
         public BigInteger(long number) { value = number; }
         public BigInteger(string digits) { value = System.Numerics.BigInteger.Parse(digits, CultureInfo.InvariantCulture); }
         BigInteger(System.Numerics.BigInteger v) { value = v; }
@@ -35,12 +34,8 @@ namespace ScottGarland
         public static long ToInt64(BigInteger value) { return (long)value.value; }
 
         public int CompareTo(BigInteger other) { return value.CompareTo(other.value); }
-        public int CompareTo(object obj) { return CompareTo((BigInteger)obj); }
 
         public static BigInteger operator +(BigInteger leftSide, BigInteger rightSide) { return Add(leftSide, rightSide); }
-        public static BigInteger operator -(BigInteger leftSide, BigInteger rightSide) { return Subtract(leftSide, rightSide); }
-        public static BigInteger operator *(BigInteger leftSide, BigInteger rightSide) { return Multiply(leftSide, rightSide); }
-        public static BigInteger operator /(BigInteger leftSide, BigInteger rightSide) { return Divide(leftSide, rightSide); }
         public static implicit operator BigInteger(long value) { return new BigInteger(value); }
 
         public override bool Equals(object obj) { return obj is BigInteger b && b.value == value; }

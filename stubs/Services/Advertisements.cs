@@ -3,21 +3,19 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Failed, Finished }
 
     public class ShowOptions { public Action<ShowResult> resultCallback; }
 
     public static class Advertisement
     {
         static ShowResult nextResult = ShowResult.Failed;
-        public static int shownCount;
 
         /// <summary>For a test: the result the next shown ad ends with.</summary>
         public static void SetNextResultForTest(ShowResult result) { nextResult = result; }
 
         public static void Show(string placementId, ShowOptions options)
         {
-            shownCount++;
             ShowResult result = nextResult;
             nextResult = ShowResult.Failed;
             options?.resultCallback?.Invoke(result);

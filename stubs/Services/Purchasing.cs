@@ -6,14 +6,12 @@ namespace UnityEngine.Purchasing
     public static class Store
     {
         static bool payNext;
-        public static string lastProductId;
 
         /// <summary>For a test: the next purchase answers paid.</summary>
         public static void PayNextForTest() { payNext = true; }
 
         public static void Purchase(string productId, Action<bool> onResult)
         {
-            lastProductId = productId;
             bool paid = payNext;
             payNext = false;
             onResult(paid);

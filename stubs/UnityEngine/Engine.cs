@@ -191,7 +191,6 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb)
                     {
                         if (active && mb.awoken && mb.enabled) Send(mb, "OnDisable");
-                        if (mb.awoken) Send(mb, "OnDestroy");
                         mb.StopAllCoroutines();
                     }
                     c.destroyed = true;
@@ -280,7 +279,7 @@ namespace UnityEngine
         {
             frame++;
             Time.deltaTime = dt;
-            Time.time += dt * Time.timeScale;
+            Time.time += dt;
             Time.realtimeSinceStartup += dt;
             foreach (MonoBehaviour mb in pendingStart.ToArray())
             {

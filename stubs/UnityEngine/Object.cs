@@ -112,7 +112,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return transform.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         /// <summary>Calls the method by name on every behaviour of this object, as an animation event does.</summary>
         public void SendMessage(string methodName)
@@ -178,7 +177,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_;
         internal readonly List<Transform> children = new List<Transform>();
@@ -219,7 +218,6 @@ namespace UnityEngine
             return t;
         }
 
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform

@@ -28,7 +28,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -106,14 +105,12 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
     }
 
     public static class PlayerPrefs
@@ -171,7 +168,7 @@ namespace UnityEngine
         public void AddTorque(float torque) { if (!freezeRotation) angularVelocity += torque / mass; }
     }
 
-    public class SpriteRenderer : Behaviour { public Sprite sprite; public Color color = Color.white; }
+    public class SpriteRenderer : Behaviour { public Sprite sprite; }
 
     public class Animator : Behaviour
     {

@@ -14,28 +14,20 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     /// <summary>Posts the form at once; a coroutine that yields it goes on in the next frame with the answer.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         public string text { get; private set; } = "";
         public string error { get; private set; }
-        public bool isDone => true;
-        public string url { get; }
-
-        public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             try
             {
-                HttpResponseMessage response = form == null
-                    ? client.GetAsync(url).Result
-                    : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
+                HttpResponseMessage response = client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
                 text = response.Content.ReadAsStringAsync().Result;
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
@@ -44,8 +36,6 @@ namespace UnityEngine
                 error = (e.InnerException ?? e).Message;
             }
         }
-
-        public void Dispose() { }
     }
 
     public static class JsonUtility
