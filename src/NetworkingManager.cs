@@ -756,6 +756,9 @@ public class NetworkingManager : MonoBehaviour {
 
             foreach (GameObject gameObject in FindObjectsOfType<GameObject>())
                 Destroy(gameObject);
+            DataRune.indexCount = 0;
+            RuneManager.dataObtainRuneList.Clear();
+            RuneManager.dataRuneList.Clear();
             PlayerPrefs.DeleteAll();
             PlayerPrefs.Save();
 

@@ -132,6 +132,7 @@ public class SettingTests
         Assert.Equal(number, GameManager.Instance.MemberNo);
         Assert.Equal(777, GameManager.Instance.Coin);
         Assert.Equal(8, GameManager.Instance.Cash);
+        Assert.Equal(9, RuneManager.dataRuneList.Count);
     }
 
     [Fact]
