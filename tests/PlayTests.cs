@@ -86,8 +86,7 @@ public class PlayTests
     {
         TestGame.Start();
         DataChallenge.CurrentLevel = 1;
-        GameManager.Instance.StartChallenge();
-        Assert.True(Host.RunUntil(() => MainChallengeManager.Instance != null && MainChallengeManager.Instance.ingameState == IngameState.Play, 5f));
+        PlayTestsAccess.Play(GameManager.Instance.StartChallenge);
         MainChallengeManager play = MainChallengeManager.Instance;
         Boss boss = Object.FindObjectsOfType<Boss>().Single();
         Host.Run(1f);
@@ -279,8 +278,15 @@ static class PlayTestsAccess
         TestGame.Start(token, s => s.MemberOf(token).saved["obtain_rune_data"] = runes ?? "");
         DataMap.SetCurrentMap(0);
         DataMap.CurrentMap.CurrentStageIndex = stage;
-        GameManager.Instance.StartStory();
-        Assert.True(Host.RunUntil(() => TimeattackManager.Instance != null && TimeattackManager.Instance.ingameState == IngameState.Play, 5f));
+        Play(GameManager.Instance.StartStory);
         return TimeattackManager.Instance;
+    }
+
+    /// <summary>One play: the play scene loaded and run until play starts.</summary>
+    public static void Play(System.Action start)
+    {
+        IngameManagerBase before = IngameManagerBase.NowInstance;
+        start();
+        Assert.True(Host.RunUntil(() => IngameManagerBase.NowInstance != before && IngameManagerBase.NowInstance.ingameState == IngameState.Play, 5f));
     }
 }

@@ -96,24 +96,16 @@ public class QuestTests
         Assert.Equal("quest/complete.php", TestGame.Server.requests.Last().path);
     }
 
-    /// <summary>One play: the play scene loaded and run until play starts.</summary>
-    static void Play(System.Action start)
-    {
-        IngameManagerBase before = IngameManagerBase.NowInstance;
-        start();
-        Assert.True(Host.RunUntil(() => IngameManagerBase.NowInstance != before && IngameManagerBase.NowInstance.ingameState == IngameState.Play, 5f));
-    }
-
     [Fact]
     public void APlayCountQuestCountsPlaysSinceItsLevelStartedAcrossARestart()
     {
         string token = System.Guid.NewGuid().ToString("N");
         Menu(token);
-        Play(GameManager.Instance.StartStory);
+        PlayTestsAccess.Play(GameManager.Instance.StartStory);
         Assert.Equal(1, PlayTypeQuestDataManager.Instance.playTypeQuestList[0].GetQuestNumForNeedNum());
-        Play(GameManager.Instance.StartStory);
-        Play(GameManager.Instance.StartChallenge);
-        Play(GameManager.Instance.StartStory);
+        PlayTestsAccess.Play(GameManager.Instance.StartStory);
+        PlayTestsAccess.Play(GameManager.Instance.StartChallenge);
+        PlayTestsAccess.Play(GameManager.Instance.StartStory);
 
         QuestManager quests = Menu(token, restart: true);
         Assert.True(quests.GetQuestListByQuestType(2).IsCleared());
