@@ -167,9 +167,9 @@ public class Damaged : MonoBehaviour
             }
         }
         else if (CheckSkillDic(SkillNameRift)) {
-            // The rift factor starts at one. Adding 2 to the string appends the character, so
-            // "laser" becomes "laser2".
-            BigInteger result = BigInteger.one;
+            // The rift factor starts at one, kept in thousandths because a BigInteger drops
+            // fractions. Adding 2 to the string appends the character, so "laser" becomes "laser2".
+            BigInteger result = new BigInteger(1000);
             if (a.skillname.Equals(SkillNameTornado)) {
                 string name = a.skillname + 2;
                 result = BigInteger.MultiplyByFloat(result, RuneEffectManager.Instance.GetRuneEff(2, name.GetHashCode()));
@@ -196,11 +196,11 @@ public class Damaged : MonoBehaviour
             }
             // The big-skill rune boosts the rift factor only when a rift skill actually changed it
             // from one.
-            if (result.CompareTo(BigInteger.one) != 0 &&
+            if (result.CompareTo(new BigInteger(1000)) != 0 &&
                 RuneEffectManager.Instance.GetRuneName(0).Equals(RuneNameBigSkill)) {
                 result = BigInteger.MultiplyByFloat(result, RuneEffectManager.Instance.GetRuneEff(0, RuneNameBigSkill.GetHashCode()));
             }
-            damage = BigInteger.Multiply(damage, result);
+            damage = BigInteger.Divide(BigInteger.Multiply(damage, result), new BigInteger(1000));
         }
         else if (CheckSkillDic(DataSkill.GetAt(13).id)) {
             damage = BigInteger.MultiplyByFloat(damage, RuneEffectManager.Instance.GetRuneEff(3, SkillNamePoisionCloud2.GetHashCode()));

@@ -219,7 +219,7 @@ public class SkillObjectTests
     }
 
     [Fact]
-    public void AMountedMarkRuneKeepsTheMarkOnItsSkillsHitAndAComboRuneRaisesAHitAfterABlackHole()
+    public void AMountedMarkRuneKeepsTheMarkOnItsSkillsHitAndComboRunesRaiseAHitAfterABlackHoleOrARift()
     {
         PlayTestsAccess.StartStage(2, "5,3,1,3,-1,-1\n8,0,1,2,-1,-1\n");
         DataSkill.GetById("deathmark").CurrentLevel = 0;
@@ -235,8 +235,15 @@ public class SkillObjectTests
         Host.Trigger(blocks[1].gameObject, Scenes.MakeAttack("블랙홀", 10).gameObject);
         Host.Trigger(blocks[1].gameObject, Scenes.MakeAttack("laser", 100).gameObject);
         Assert.Equal("110", blocks[1].GetComponentInChildren<GenNumber>().numberText.text);
+        Host.Trigger(blocks[2].gameObject, Scenes.MakeAttack("rift", 10).gameObject);
         Host.Trigger(blocks[2].gameObject, Scenes.MakeAttack("laser", 100).gameObject);
         Assert.Equal("100", blocks[2].GetComponentInChildren<GenNumber>().numberText.text);
+
+        PlayTestsAccess.StartStage(2, "0,0,1,0,-1,-1\n9,0,1,2,-1,-1\n");
+        blocks = Object.FindObjectsOfType<Block>();
+        Host.Trigger(blocks[0].gameObject, Scenes.MakeAttack("rift", 10).gameObject);
+        Host.Trigger(blocks[0].gameObject, Scenes.MakeAttack("laser", 100).gameObject);
+        Assert.Equal("121", blocks[0].GetComponentInChildren<GenNumber>().numberText.text);
     }
 
     [Fact]

@@ -132,7 +132,7 @@ public class SettingTests
         Assert.Equal(number, GameManager.Instance.MemberNo);
         Assert.Equal(777, GameManager.Instance.Coin);
         Assert.Equal(8, GameManager.Instance.Cash);
-        Assert.Equal(9, RuneManager.dataRuneList.Count);
+        Assert.Equal(10, RuneManager.dataRuneList.Count);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class StartTests
         Assert.Equal(2, DataMap.Count);
         Assert.Equal(3, DataBox.Count);
         Assert.Equal(3, DataChallenge.Count);
-        Assert.Equal(9, RuneManager.dataRuneList.Count);
+        Assert.Equal(10, RuneManager.dataRuneList.Count);
         Assert.Equal(5, QuestDataManager.QuestDic.Count);
         Assert.True(QuestDataManager.Instance.isAllLoad);
         Assert.Equal(5, DataObtainBox.CountOfBoxSlot);
