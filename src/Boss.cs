@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The challenge boss. Its hit points are the challenge score: each hit lowers them, and falling
-/// below zero clears the level.
+/// to zero or below clears the level.
 /// </summary>
 public class Boss : PoolableObject, IDamaged
 {

@@ -976,8 +976,8 @@ public class ClanManager : MonoBehaviour
             clanContributeList.Add(node);
 
             // Rank follows the server's member order; share is each member's damage over the clan
-            // total.
-            node.Init(i + 1, clanMemberList[i].nickname, clanMemberList[i].damage, clanMemberList[i].damage / totalContributionScore);
+            // total, and 0 while the clan has none.
+            node.Init(i + 1, clanMemberList[i].nickname, clanMemberList[i].damage, totalContributionScore > 0 ? clanMemberList[i].damage / totalContributionScore : 0);
         }
 
         // -1 means the server sent no chat id, so the last known one is kept.
@@ -1017,7 +1017,7 @@ public class ClanManager : MonoBehaviour
     /// </summary>
     private string SecondToRemainStr(int second)
     {
-        int day = (second / (60 * 60 * 24)) % 24;
+        int day = second / (60 * 60 * 24);
         int hour = (second / (60 * 60)) % 24;
         int minute = (second / (60)) % 60;
 

@@ -103,8 +103,9 @@ public class IronBulletBase : MonoBehaviour
         transform.position = startPos;
         transform.right = vDir;
         moveSpeed = speed;
-        // Impulse adds to the current velocity; ResetBullet does not clear it, so leftover
-        // velocity from the last use remains.
+        // Impulse adds to the current velocity, so leftover velocity from the last use is cleared
+        // first.
+        rigid.velocity = Vector2.zero;
         rigid.AddForce(-vDir * speed, ForceMode2D.Impulse);
     }
 

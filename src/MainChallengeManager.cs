@@ -48,9 +48,8 @@ public class MainChallengeManager : IngameManagerBase {
         get { return mScore; }
         set {
             mScore = value;
-            // Only a negative value triggers Clear, so exactly zero does not. The value is clamped
-            // to zero before the bar updates.
-            if (mScore.CompareTo(BigInteger.zero) == -1) {
+            // Zero or below triggers Clear. The value is clamped to zero before the bar updates.
+            if (mScore.CompareTo(BigInteger.zero) != 1) {
                 mScore = BigInteger.zero;
                 Clear();
             }

@@ -904,10 +904,10 @@ public class RuneManager : MonoBehaviour
         else
         {
             btnsByModeIndex[0].SetActive(false);
-            // The pay buttons for panel 1 appear only once at least three runes are selected.
-            btnsByModeIndex[makeModeIndex].SetActive(selectCountToMix >= 3);
+            // The pay buttons for panel 1 appear only once the runes that making needs are selected.
+            btnsByModeIndex[makeModeIndex].SetActive(selectCountToMix >= needRuneForMakingRune);
 
-            if (selectCountToMix >= 3)
+            if (selectCountToMix >= needRuneForMakingRune)
             {
                 makeNeedMaskTokenText.text = DataObtainRune.NeedMaskTokenForMakingRuneByGrade(currentFilterGrade).ToString("N0");
                 makeNeedDiaText.text = DataObtainRune.NeedDiaForMakingRuneByGrade(currentFilterGrade).ToString("N0");

@@ -70,14 +70,14 @@ public class StageManager : SwiperManagerBase
     {
         base.Update();
 
-        // Go is hidden while the list is moving.
+        // Go is hidden while the list is moving, and for a stage that cannot be started yet.
         if (IsMove)
         {
             btnGo.gameObject.SetActive(false);
         }
         else
         {
-            btnGo.gameObject.SetActive(true);
+            btnGo.gameObject.SetActive(btnGo.interactable);
         }
     }
 
