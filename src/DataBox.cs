@@ -42,12 +42,12 @@ public class DataBox
     {
         name = row[1];
         needTime = int.Parse(row[2]);
-        rate = float.Parse(row[3]);
+        rate = float.Parse(row[3], System.Globalization.CultureInfo.InvariantCulture);
         minRewardGrade = int.Parse(row[4]);
         string[] rates = row[5].Split(',');
         gradeRate = new float[rates.Length];
         for (int i = 0; i < rates.Length; i++)
-            gradeRate[i] = float.Parse(rates[i]);
+            gradeRate[i] = float.Parse(rates[i], System.Globalization.CultureInfo.InvariantCulture);
         minPriceCash = int.Parse(row[6]);
         maxPriceCash = int.Parse(row[7]);
         rewardToken = int.Parse(row[8]);

@@ -38,8 +38,8 @@ public class DataCape {
 
 		skillname = row[3];
 
-		minDistinctValue = float.Parse(row[4]);
-		maxDistinctValue = float.Parse(row[5]);
+		minDistinctValue = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
+		maxDistinctValue = float.Parse(row[5], System.Globalization.CultureInfo.InvariantCulture);
 		capeAttributeIndex = int.Parse(row[6]);
 		// The row index picks the sprite, so capePack must hold more sprites than the largest
 		// index.

@@ -38,8 +38,8 @@ public class DataGlove {
         name = row[1];
         info = row[2];
         skillname = row[3];
-        minDistinctValue = float.Parse(row[4]);
-        maxDistinctValue = float.Parse(row[5]);
+        minDistinctValue = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
+        maxDistinctValue = float.Parse(row[5], System.Globalization.CultureInfo.InvariantCulture);
         // The table's index column doubles as the sprite position in the glove pack.
         sprite = _sprites[index];
     }
@@ -339,12 +339,13 @@ public class DataObtainGlove {
         _criDamage = float.Parse(cols[7]);
         _coinRate = float.Parse(cols[8]);
         // Rows with 9 or fewer columns have no exp or move speed option, so both are set to 1, the
-        // "absent" value. Rows with 11 columns have no challenge level, and -1 marks it as
+        // "absent" value. Rows with 11 columns or fewer have no challenge level, and -1 marks it as
         // unknown.
         if (cols.Length <=9) {
             //for save data before
             _expRate = 1f;
             _moveSpeed = 1f;
+            _challengeLevel = -1;
         } else {
             _expRate = float.Parse(cols[9]);
             _moveSpeed = float.Parse(cols[10]);

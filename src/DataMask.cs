@@ -27,8 +27,8 @@ public class DataMask
         name = row[1];
         info = row[2];
         skillname = row[3];
-        minDistinctValue = float.Parse(row[4]);
-        maxDistinctValue = float.Parse(row[5]);
+        minDistinctValue = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
+        maxDistinctValue = float.Parse(row[5], System.Globalization.CultureInfo.InvariantCulture);
 
         
         sprite = _sprites[index + 1];

@@ -391,8 +391,8 @@ public class DataObtainBox
                 return 0;
 
             // Ceiling division gives one unit per started 600 seconds. For example, 600 gives 1,
-            // 601 gives 2 and 0 gives 0.
-            return (RemainTime + 600 - 1) / 600;
+            // 601 gives 2, and 0 or a passed deadline gives 0.
+            return (Mathf.Max(RemainTime, 0) + 600 - 1) / 600;
         }
     }
 

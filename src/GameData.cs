@@ -222,8 +222,8 @@ public class DataSkill {
         for (int i = 0; i < Length; i++)
 		{
 			needCoin[i] = long.Parse(row[5 + i]);
-			cooldown[i] = float.Parse(row[5 + Length + i]);
-            damage[i] = float.Parse(row[5 + Length * 2 + i]);
+			cooldown[i] = float.Parse(row[5 + Length + i], System.Globalization.CultureInfo.InvariantCulture);
+            damage[i] = float.Parse(row[5 + Length * 2 + i], System.Globalization.CultureInfo.InvariantCulture);
         }
        
         
@@ -436,6 +436,7 @@ public class DataSkill {
                     {
                         stringBuilder.Append(LocalizeManager.instance.GetString(22));
                         stringBuilder.Append(" ");
+                        stringBuilder.Append(cooldown[0].ToString("N1"));
                         stringBuilder.Append( LocalizeManager.instance.GetString(23));
                         stringBuilder.AppendLine();
 

@@ -42,7 +42,7 @@ public class ItemRateFromBox
     private float ToFloat(string stringNum)
     {
         float num = 0;
-        if (float.TryParse(stringNum, out num))
+        if (float.TryParse(stringNum, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num))
         {
             return num;
         }

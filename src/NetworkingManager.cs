@@ -172,6 +172,7 @@ public class NetworkingManager : MonoBehaviour {
 
         WWW www = new WWW(Const.URL_BASE + "clan/join.list.php", form);
         yield return www;
+        RequestProcess();
 
         var json = JsonUtility.FromJson<JsonClanList>(www.text);
         Debug.Log(www.text);
@@ -180,7 +181,6 @@ public class NetworkingManager : MonoBehaviour {
             ClanManager.Instance.FindOpenCallback(json);
         else if (json.resultCode == 18101101)
             GameManager.Instance.Alert(json.error);
-        RequestProcess();
     }
 
     public void LoadClan() {
@@ -1183,6 +1183,7 @@ public class NetworkingManager : MonoBehaviour {
         form.AddFieldWithChecksum("TOKEN", GameManager.Instance.Token);
         form.AddFieldWithChecksum("message", msg);
         form.AddFieldWithChecksum("min_level", minLevel);
+        form.AddFieldWithChecksum("is_private", isPrivate);
         form.AddChecksum();
 
         WWW www = new WWW(Const.URL_BASE + "clan/setting.php", form);
@@ -1335,6 +1336,7 @@ public class NetworkingManager : MonoBehaviour {
         StartCoroutine(IePostOldUserNeedExpFloat());
     }
     IEnumerator IePostOldUserNeedExpFloat() {
+        yield return StartCoroutine(WatingOtherRequest());
         NETForm form = new NETForm();
         form.AddFieldWithChecksum("TOKEN", GameManager.Instance.Token);
         form.AddChecksum();

@@ -14,6 +14,8 @@ public class RankClanManager : MonoBehaviour
 
     private void OnSelectPage()
     {
+        // A load still waiting is dropped, so its rows are not added beside the new ones.
+        StopAllCoroutines();
         StartCoroutine(IeLoadClans());
     }
 
@@ -29,13 +31,22 @@ public class RankClanManager : MonoBehaviour
         {
             Destroy(content.GetChild(i).gameObject);
         }
+        list.Clear();
 
         WWW www = new WWW(Const.URL_BASE + "rank/clan.php", form);
         yield return www;
 
-        JsonClanList json = JsonUtility.FromJson<JsonClanList>(www.text);
+        // A failed request or an answer that is no list leaves the list empty.
+        JsonClanList json = null;
+        try
+        {
+            json = JsonUtility.FromJson<JsonClanList>(www.text);
+        }
+        catch (System.Exception)
+        {
+        }
 
-        for (int i = 0; i < json.clans.Count; ++i)
+        for (int i = 0; json != null && i < json.clans.Count; ++i)
         {
             var d = Instantiate(prefabClanList, content);
             // Ranks start at 1 and follow the order the server returns.

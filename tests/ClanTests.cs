@@ -84,6 +84,8 @@ public class ClanTests
         ClanManager clan = Page(me);
         Assert.True(clan.noClanWrap.activeSelf);
 
+        // A list that could not be had leaves later requests free to go.
+        TestGame.Offline(clan.FindOpen);
         clan.FindOpen();
         Host.Run(0.5f);
         ClanList row = clan.joinListTransform.GetComponentsInChildren<ClanList>().First(r => r.nameText.text == "Open club");
@@ -135,6 +137,7 @@ public class ClanTests
         clan.Setting();
         Host.Run(1f);
         Assert.Equal("new message", clan.textMessage.text);
+        Assert.Equal("0", TestGame.Server.requests.Last(r => r.path == "clan/setting.php").fields["is_private"]);
         Assert.False(clan.clanSetting.enabled);
 
         clan.SubmitChat("my line");
@@ -252,5 +255,9 @@ public class ClanTests
         Assert.Equal("1", rows[0].rankText.text);
         Assert.False(rows[0].joinButton.gameObject.activeSelf);
         Assert.False(rank.loadingTextObj.activeSelf);
+
+        TestGame.Offline(() => rank.gameObject.BroadcastMessage("OnSelectPage"));
+        Assert.False(rank.loadingTextObj.activeSelf);
+        Assert.Empty(rank.content.GetComponentsInChildren<ClanList>());
     }
 }

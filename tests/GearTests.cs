@@ -58,5 +58,11 @@ public class GearTests
         Assert.Equal(-1, DataObtainGlove.UseIndexByDeckIndex(0));
         Assert.Equal(0, DataObtainMask.UseIndexByDeckIndex(0));
         Assert.Equal(mask.Data.skillname, DataObtainMask.UsedMask().Data.skillname);
+
+        // An older save row of nine columns holds no challenge level, so the glove is kept as it was.
+        TestGame.Server.MemberOf(token).saved["OBTAIN_GLOVE"] = "0\t1\t0\t100\t1\t2.5\t1\t1\t1.5\n";
+        TestGame.Start(token);
+        Assert.Equal(2.5f, DataObtainGlove.Get(0).DistinctValue);
+        Assert.Equal(1.5f, DataObtainGlove.Get(0).CoinRate);
     }
 }

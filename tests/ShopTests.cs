@@ -84,6 +84,8 @@ public class BoxTests
         Assert.Equal(3, box.OpenNeedCash);
         Host.Run(2f, 1f);
         Assert.Equal(2, box.OpenNeedCash);
+        Host.Run(2500f, 10f);
+        Assert.Equal(0, box.OpenNeedCash);
         Assert.Equal(0, DataObtainBox.AddByFree(0).OpenNeedCash);
 
         DataObtainBox silver = DataObtainBox.AddByFree(1);

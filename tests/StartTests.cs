@@ -28,6 +28,26 @@ public class StartTests
     }
 
     [Fact]
+    public void TheTablesReadTheSameOnADeviceWithADecimalComma()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            TestGame.Start();
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+        DataSkill punch = DataSkill.GetAt(0);
+        punch.CurrentLevel = 0;
+        Assert.Equal(1.5f, punch.CurrentDamage);
+        Assert.Equal(1.1f, DataGlove.GetAt(0).minDistinctValue);
+        Assert.Equal(0.3f, DataBox.GetAt(0).gradeRate[1]);
+    }
+
+    [Fact]
     public void ASaveLeavesTheClientsGoodsEqualToTheServers()
     {
         GameManager gm = TestGame.Start("save-token", s => s.Give("save-token", coin: 100));

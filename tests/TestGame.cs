@@ -30,4 +30,20 @@ public static class TestGame
         Assert.True(Host.RunUntil(() => Host.ActiveScene == "NewMenu", 10f), "the menu never loaded");
         return gm;
     }
+
+    /// <summary>Sends what the call sends while the server cannot be reached, and runs until it is answered.</summary>
+    public static void Offline(Action send)
+    {
+        string url = Const.URL_BASE;
+        Const.URL_BASE = "http://127.0.0.1:1/";
+        try
+        {
+            send();
+            Host.Run(0.5f);
+        }
+        finally
+        {
+            Const.URL_BASE = url;
+        }
+    }
 }

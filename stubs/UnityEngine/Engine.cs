@@ -50,7 +50,14 @@ namespace UnityEngine
 
         internal bool Ready => !done && (ready == null || ready());
 
+        /// <summary>As in the engine, an exception is logged and ends the coroutine.</summary>
         internal void Advance()
+        {
+            try { Step(); }
+            catch (Exception ex) { Debug.LogError(ex); Stop(); }
+        }
+
+        void Step()
         {
             ready = null;
             while (!done)
