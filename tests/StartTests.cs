@@ -65,20 +65,10 @@ public class StartTests
     public void AFailedRequestShowsTheNetworkError()
     {
         GameManager gm = TestGame.Start();
-        string saved = Const.URL_BASE;
-        Const.URL_BASE = saved + "missing/";
-        try
-        {
-            TestGame.Network.StartSaveGood(1, 0, 0);
-            Host.Run(0.5f);
-            Assert.True(TestGame.Network.errorAlert.activeSelf);
-            Host.Run(6f);
-            Assert.Equal("NetworkingError", Host.ActiveScene);
-        }
-        finally
-        {
-            Const.URL_BASE = saved;
-        }
+        TestGame.Offline(() => TestGame.Network.StartSaveGood(1, 0, 0));
+        Assert.True(TestGame.Network.errorAlert.activeSelf);
+        Host.Run(6f);
+        Assert.Equal("NetworkingError", Host.ActiveScene);
     }
 
     [Fact]
