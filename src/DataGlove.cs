@@ -79,62 +79,62 @@ public class DataGlove {
     /// loaded before any of these are called.
     /// </summary>
     public static float MinDamageByChallengeLevel(int lv) {
-        float range = 45 - 1.5f;
+        float range = maxDamage - minDamage;
         return Mathf.Max(minDamage, minDamage + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxDamageByChallengeLevel(int lv) {
-        float range = 45 - 1.5f;
+        float range = maxDamage - minDamage;
         return Mathf.Min(maxDamage, minDamage + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MinCriRateChallengeLevel(int lv) {
-        float range = 0.5f - 0.05f;
+        float range = maxCriRate - minCriRate;
         return Mathf.Max(minCriRate, minCriRate + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxCriRateByChallengeLevel(int lv) {
-        float range = 0.5f - 0.05f;
+        float range = maxCriRate - minCriRate;
         return Mathf.Min(maxCriRate, minCriRate + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MinCriDamageChallengeLevel(int lv) {
-        float range = 45 - 1.5f;
+        float range = maxCriDamage - minCriDamage;
         return Mathf.Max(minCriDamage, minCriDamage + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxCriDamageByChallengeLevel(int lv) {
-        float range = 45 - 1.5f;
+        float range = maxCriDamage - minCriDamage;
         return Mathf.Min(maxCriDamage, minCriDamage + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MinCoinRateChallengeLevel(int lv) {
-        float range = 21 - 1.2f;
+        float range = maxCoinRate - minCoinRate;
         return Mathf.Max(minCoinRate, minCoinRate + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxCoinRateByChallengeLevel(int lv) {
-        float range = 21 - 1.2f;
+        float range = maxCoinRate - minCoinRate;
         return Mathf.Min(maxCoinRate, minCoinRate + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MinExpRateChallengeLevel(int lv) {
-        float range = 21 - 1.2f;
+        float range = maxExpRate - minExpRate;
         return Mathf.Max(minExpRate, minExpRate + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxExpRateByChallengeLevel(int lv) {
-        float range = 21 - 1.2f;
+        float range = maxExpRate - minExpRate;
         return Mathf.Min(maxExpRate, minExpRate + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MinMoveSpeedChallengeLevel(int lv) {
-        float range = 4f - 1.4f;
+        float range = maxMoveSpeed - minMoveSpeed;
         return Mathf.Max(minMoveSpeed, minMoveSpeed + range * (lv - RANGE + 1) / DataChallenge.Count);
     }
 
     public static float MaxMoveSpeedByChallengeLevel(int lv) {
-        float range = 4f - 1.4f;
+        float range = maxMoveSpeed - minMoveSpeed;
         return Mathf.Min(maxMoveSpeed, minMoveSpeed + range * (lv + RANGE + 1) / DataChallenge.Count);
     }
 
@@ -769,8 +769,7 @@ public class DataObtainGlove {
     /// value.
     /// </summary>
     public void Reset() {
-        int index = Index;
-        DataGlove data = DataGlove.GetAt(index);
+        DataGlove data = DataGlove.GetAt(Index);
         int lv = _challengeLevel;
         if(lv == -1) {
             lv = data.GetGloveLevel(_distinctValue, Level);

@@ -242,8 +242,7 @@ public class QuestManager : SwiperManagerBase
 
     private bool IsMoreQuestByQuestData()
     {
-        int index = Mathf.Clamp(currentIndex, 0, questLists.Count);
-        int type = index;
+        int type = Mathf.Clamp(currentIndex, 0, questLists.Count);
         return (QuestDataManager.QuestDic[type].Count - 1 >=
             QuestDataManager.Instance.LevelIndexByQuestTypeDic[type]);
     }
